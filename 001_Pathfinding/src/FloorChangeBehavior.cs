@@ -1,0 +1,33 @@
+using UnityEngine;
+
+public class FloorChangeBehavior : MonoBehaviour {
+
+    protected LevelRender lr;
+    protected int floor;
+    protected int oldCurFloor;
+    void Start () {
+        lr = LevelRender.Active;
+	}
+	
+	// Update is called once per frame
+	void Update () {
+	    int newFloor = GetFloor(transform.position);
+        // Also reruns when the viewed floor changes.
+        if(newFloor != floor || oldCurFloor != lr.CurFloor) {
+            if(newFloor < lr.CurFloor) {
+                this.gameObject.layer = 11;
+            } else if(newFloor > lr.CurFloor) {
+                this.gameObject.layer = 12;
+            } else {
+                this.gameObject.layer = 10;
+            }
+            floor = newFloor;
+        }
+	    oldCurFloor = lr.CurFloor;
+	}
+
+    public int GetFloor(Vector3 pos) {
+        // Floors start at 10, matching lr.CurFloor. With tileHeight 1, y 0.85 gives floor 11.
+        return 10 + (int)((pos.y + 0.2f) / LevelRender.tileHeight);
+    }
+}
