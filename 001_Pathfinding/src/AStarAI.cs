@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Pathfinding;
 
-public delegate void OnAStarAIDelegate(AStarAI p);
 
 
 /// <summary>
@@ -144,7 +143,11 @@ public class AStarAI : MonoBehaviour
 			}
 		}
 		
-		StartNextPath();
+		// With no cell around the target to stand on, the search ends at once as failed.
+		if(thinkingPaths == 0)
+			NeighborCompleteFunction(null);
+		else
+			StartNextPath();
 	}
 	
 	public void StartNextPath()
@@ -163,7 +166,7 @@ public class AStarAI : MonoBehaviour
 	public void NeighborCompleteFunction(Path p)
 	{
 		donePaths++;
-		if(!p.error)
+		if(p != null && !p.error)
 		{
 			// A strictly lower f replaces the best, so on a tie the earlier candidate is kept.
 			if(minVal > (long)p.endNode.f)

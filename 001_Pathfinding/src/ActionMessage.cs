@@ -46,3 +46,16 @@ public enum CountModify
 };
 
 public delegate void MessageReceivedEventHandler(object sender, ActionMessage m);
+
+/// <summary>
+/// A message handed by MessageManager to every subscriber of its type.
+/// </summary>
+public abstract class ActionMessage
+{
+	public readonly ActionMessageType type;
+
+	protected ActionMessage(ActionMessageType messageType)
+	{
+		type = messageType;
+	}
+}

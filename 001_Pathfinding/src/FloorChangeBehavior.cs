@@ -27,7 +27,7 @@ public class FloorChangeBehavior : MonoBehaviour {
 	}
 
     public int GetFloor(Vector3 pos) {
-        // Floors start at 10, matching lr.CurFloor. With tileHeight 1, y 0.85 gives floor 11.
-        return 10 + (int)((pos.y + 0.2f) / LevelRender.tileHeight);
+        // Floors count from baseLevel, as lr.CurFloor does. With tileHeight 1, y 0.85 gives baseLevel + 1.
+        return lr.RenderData.baseLevel + (int)((pos.y + 0.2f) / LevelRender.tileHeight);
     }
 }

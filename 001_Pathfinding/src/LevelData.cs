@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
@@ -183,7 +184,7 @@ public class LevelData : ScriptableObject, ISerializable{
     public bool Equals(LevelData other)
     {
         return version == other.version &&
-            levels.SequenceEquals(other.levels) && 
+            levels.SequenceEqual(other.levels) && 
             baseLevel == other.baseLevel && 
             mousePos.Equals(other.mousePos) && 
             blockIndex == other.blockIndex && 

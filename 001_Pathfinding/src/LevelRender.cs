@@ -1230,7 +1230,7 @@ public class LevelRender : MonoBehaviour
 			{
 				blockIndex = blockData.blocks[blockIndex - 1].floorID;
 				AddBlockComplete(blockIndex, changedBlocks, buildCoord.Floor, buildCoord.X, buildCoord.Y);
-				SetCombineNeeded(buildCoord.Floor + 1);
+				SetCombineNeeded(buildCoord.Floor);
 			}
 		}
 		

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
@@ -269,7 +270,7 @@ public class MageKnowledge : IEnumerable<KnowledgeLevel>, ISerializable
     {
         MageKnowledge mk = (MageKnowledge)obj;
 
-        return items.SequenceEquals(mk.items);
+        return items.SequenceEqual(mk.items);
     }
 
     public override int GetHashCode()

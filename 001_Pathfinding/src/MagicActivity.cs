@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using System;
 using System.Runtime.Serialization;
@@ -92,7 +93,7 @@ public class MagicActivity : ISerializable {
 		if(other == null) return false;
 		// Requirements are compared in order, so the same entries in a different order are
 		// unequal.
-		return (requirements.SequenceEquals (other.requirements)
+		return (requirements.SequenceEqual (other.requirements)
 			&& (name == null ? other.name == null : name.Equals(other.name))
 			&& location.Equals (other.location)
 			&& behavior.Equals (other.behavior));

@@ -87,7 +87,7 @@ public class UILoadMenu : MonoBehaviour {
 		}
 		
 		// ".dat" is always appended. For example, "slot1.sav" shows as "slot1" and resolves to
-		// "saves\slot1.dat".
-		return saveDir+"\\"+retVal+".dat";
+		// "slot1.dat" in saveDir.
+		return Path.Combine(saveDir, retVal+".dat");
 	}
 }

@@ -77,7 +77,7 @@ public class UIMenuMaster : MonoBehaviour
 			}
 			newFlyout.GetComponentInChildren<UILabel>().text = specLabel;
 			newFlyout.GetComponent<UIKeyClick>().shortcutKey = item.shortcutKey;
-			if(newFlyout.GetComponent<UIButtonAction>() == null && item.clickAction != EmergeHelper.MenuAction.None)
+			if(newFlyout.GetComponent<UIButtonAction>() == null && item.clickAction != MenuAction.None)
 			{
 				UIButtonAction newAction = newFlyout.gameObject.AddComponent<UIButtonAction>();
 				newAction.action = item.clickAction;

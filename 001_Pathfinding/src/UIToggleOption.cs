@@ -1,5 +1,4 @@
 using UnityEngine;
-using EmergeHelper;
 
 public class UIToggleOption : MonoBehaviour {
 	

@@ -1,0 +1,527 @@
+// Stand-in for Unity's engine (UnityEngine), written for this project: colliders as world boxes,
+// a falling Rigidbody with OnCollisionEnter, and the box and ray queries. Plain: keeps only the
+// behaviour the scripts rely on.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public class Collider : Component
+	{
+		[SerializeField] bool m_Enabled = true;
+		public bool isTrigger;
+
+		// Physics' own record: the box last filed in its grid, and the cells it covers.
+		[NonSerialized] internal Bounds cached;
+		[NonSerialized] internal bool filed, loose;
+		[NonSerialized] internal int x0, y0, z0, x1, y1, z1, stamp;
+
+		public bool enabled
+		{
+			get { return m_Enabled; }
+			set { m_Enabled = value; }
+		}
+
+		// The world box (axis-aligned).
+		public Bounds bounds
+		{
+			get
+			{
+				Bounds b;
+				return WorldBox(out b) ? b : new Bounds(transform.position, Vector3.zero);
+			}
+		}
+
+		internal virtual bool WorldBox(out Bounds b)
+		{
+			b = new Bounds(transform.position, Vector3.zero);
+			return false;
+		}
+
+		// The world box of a local box through the transform.
+		internal Bounds Through(Vector3 center, Vector3 extents)
+		{
+			Matrix4x4 m = transform.localToWorldMatrix;
+			Vector3 c = m.MultiplyPoint3x4(center);
+			Vector3 e = new Vector3(
+				Math.Abs(m.m00) * extents.x + Math.Abs(m.m01) * extents.y + Math.Abs(m.m02) * extents.z,
+				Math.Abs(m.m10) * extents.x + Math.Abs(m.m11) * extents.y + Math.Abs(m.m12) * extents.z,
+				Math.Abs(m.m20) * extents.x + Math.Abs(m.m21) * extents.y + Math.Abs(m.m22) * extents.z);
+			return new Bounds(c, e * 2);
+		}
+	}
+
+	public class BoxCollider : Collider
+	{
+		[SerializeField] Vector3 m_Center;
+		[SerializeField] Vector3 m_Size = Vector3.one;
+
+		public Vector3 center
+		{
+			get { return m_Center; }
+			set
+			{
+				m_Center = value;
+				Physics.Changed(this);
+			}
+		}
+
+		public Vector3 size
+		{
+			get { return m_Size; }
+			set
+			{
+				m_Size = value;
+				Physics.Changed(this);
+			}
+		}
+
+		internal override bool WorldBox(out Bounds b)
+		{
+			b = Through(m_Center, m_Size * 0.5f);
+			return true;
+		}
+	}
+
+	public class MeshCollider : Collider
+	{
+		public Mesh sharedMesh;
+
+		internal override bool WorldBox(out Bounds b)
+		{
+			Mesh mesh = sharedMesh;
+			if (mesh == null)
+			{
+				MeshFilter filter = GetComponent<MeshFilter>();
+				mesh = filter != null ? filter.sharedMesh : null;
+			}
+			if (mesh == null || mesh.vertices.Length == 0)
+			{
+				return base.WorldBox(out b);
+			}
+			Matrix4x4 m = transform.localToWorldMatrix;
+			Vector3 lo = m.MultiplyPoint3x4(mesh.vertices[0]), hi = lo;
+			foreach (Vector3 v in mesh.vertices)
+			{
+				Vector3 w = m.MultiplyPoint3x4(v);
+				lo = new Vector3(Math.Min(lo.x, w.x), Math.Min(lo.y, w.y), Math.Min(lo.z, w.z));
+				hi = new Vector3(Math.Max(hi.x, w.x), Math.Max(hi.y, w.y), Math.Max(hi.z, w.z));
+			}
+			b = new Bounds((lo + hi) * 0.5f, hi - lo);
+			return true;
+		}
+	}
+
+	public class CharacterController : Collider
+	{
+		internal override bool WorldBox(out Bounds b)
+		{
+			b = new Bounds(transform.position, new Vector3(0.6f, 1.8f, 0.6f));
+			return true;
+		}
+
+		// Moves by speed per second on the ground plane.
+		public bool SimpleMove(Vector3 speed)
+		{
+			transform.position += new Vector3(speed.x, 0, speed.z) * Time.deltaTime;
+			return true;
+		}
+	}
+
+	public class Rigidbody : Component
+	{
+		public Vector3 velocity;
+		public bool useGravity = true;
+		public bool isKinematic;
+		[NonSerialized] internal HashSet<Collider> touching = new HashSet<Collider>(ReferenceEqualityComparer.Instance);
+	}
+
+	public struct ContactPoint
+	{
+		public Vector3 point;
+		public Vector3 normal;
+	}
+
+	public class Collision
+	{
+		public GameObject gameObject;
+		public Collider collider;
+		public ContactPoint[] contacts;
+	}
+
+	public struct RaycastHit
+	{
+		public Vector3 point;
+		public float distance;
+		public Collider collider;
+
+		public Transform transform { get { return collider != null ? collider.transform : null; } }
+	}
+
+	public static class Physics
+	{
+		// Scene colliders, filed by their world box in a grid of unit cells; boxes moved since
+		// are refiled before a query. Mesh colliders and very large boxes stay loose.
+		static readonly List<Collider> all = new List<Collider>();
+		static readonly List<Collider> loose = new List<Collider>();
+		static readonly HashSet<Collider> moved = new HashSet<Collider>(ReferenceEqualityComparer.Instance);
+		static readonly Dictionary<long, List<Collider>> grid = new Dictionary<long, List<Collider>>();
+		static readonly List<Rigidbody> bodies = new List<Rigidbody>();
+		static int stamp;
+		const int MaxCells = 512;
+		const float Touch = 1e-4f;
+
+		internal static void Register(Component c)
+		{
+			if (c is Rigidbody)
+			{
+				bodies.Add((Rigidbody)c);
+			}
+			Collider col = c as Collider;
+			if ((object)col != null)
+			{
+				all.Add(col);
+				moved.Add(col);
+			}
+		}
+
+		internal static void Unregister(Collider c)
+		{
+			moved.Remove(c);
+			Unfile(c);
+		}
+
+		internal static void Moved(GameObject go)
+		{
+			if (go == null || !go.isScene)
+			{
+				return;
+			}
+			foreach (Component c in go.comps)
+			{
+				if (c is Collider && !c.destroyed)
+				{
+					moved.Add((Collider)c);
+				}
+			}
+		}
+
+		internal static void Changed(Collider c)
+		{
+			Moved(c.gameObject);
+		}
+
+		static long Key(int x, int y, int z)
+		{
+			return ((long)(x & 0x1FFFFF) << 42) | ((long)(y & 0x1FFFFF) << 21) | (long)(z & 0x1FFFFF);
+		}
+
+		static void RemoveRef(List<Collider> list, Collider c)
+		{
+			int i = list.FindIndex(x => ReferenceEquals(x, c));
+			if (i >= 0)
+			{
+				list.RemoveAt(i);
+			}
+		}
+
+		static void Unfile(Collider c)
+		{
+			if (c.loose)
+			{
+				RemoveRef(loose, c);
+				c.loose = false;
+			}
+			if (!c.filed)
+			{
+				return;
+			}
+			for (int x = c.x0; x <= c.x1; x++)
+			{
+				for (int y = c.y0; y <= c.y1; y++)
+				{
+					for (int z = c.z0; z <= c.z1; z++)
+					{
+						RemoveRef(grid[Key(x, y, z)], c);
+					}
+				}
+			}
+			c.filed = false;
+		}
+
+		static void File(Collider c)
+		{
+			Bounds b;
+			if (c is MeshCollider || !c.WorldBox(out b))
+			{
+				c.loose = true;
+				loose.Add(c);
+				return;
+			}
+			c.cached = b;
+			c.x0 = (int)Math.Floor(b.min.x);
+			c.y0 = (int)Math.Floor(b.min.y);
+			c.z0 = (int)Math.Floor(b.min.z);
+			c.x1 = (int)Math.Floor(b.max.x);
+			c.y1 = (int)Math.Floor(b.max.y);
+			c.z1 = (int)Math.Floor(b.max.z);
+			if ((long)(c.x1 - c.x0 + 1) * (c.y1 - c.y0 + 1) * (c.z1 - c.z0 + 1) > MaxCells)
+			{
+				c.loose = true;
+				loose.Add(c);
+				return;
+			}
+			for (int x = c.x0; x <= c.x1; x++)
+			{
+				for (int y = c.y0; y <= c.y1; y++)
+				{
+					for (int z = c.z0; z <= c.z1; z++)
+					{
+						List<Collider> cell;
+						if (!grid.TryGetValue(Key(x, y, z), out cell))
+						{
+							cell = new List<Collider>();
+							grid[Key(x, y, z)] = cell;
+						}
+						cell.Add(c);
+					}
+				}
+			}
+			c.filed = true;
+		}
+
+		// Colliders that take part: enabled, on an active object, with a world box in cached.
+		static List<Collider> Candidates(Bounds box)
+		{
+			foreach (Collider c in moved)
+			{
+				Unfile(c);
+				if (!c.destroyed)
+				{
+					File(c);
+				}
+			}
+			moved.Clear();
+			stamp++;
+			List<Collider> found = new List<Collider>();
+			Vector3 lo = box.min, hi = box.max;
+			int x0 = (int)Math.Floor(lo.x), y0 = (int)Math.Floor(lo.y), z0 = (int)Math.Floor(lo.z);
+			int x1 = (int)Math.Floor(hi.x), y1 = (int)Math.Floor(hi.y), z1 = (int)Math.Floor(hi.z);
+			if ((double)(x1 - x0 + 1) * (y1 - y0 + 1) * (z1 - z0 + 1) > 4096)
+			{
+				all.RemoveAll(c => c.destroyed);
+				foreach (Collider c in all)
+				{
+					if (c.filed)
+					{
+						Take(c, found);
+					}
+				}
+			}
+			else
+			{
+				for (int x = x0; x <= x1; x++)
+				{
+					for (int y = y0; y <= y1; y++)
+					{
+						for (int z = z0; z <= z1; z++)
+						{
+							List<Collider> cell;
+							if (grid.TryGetValue(Key(x, y, z), out cell))
+							{
+								foreach (Collider c in cell)
+								{
+									Take(c, found);
+								}
+							}
+						}
+					}
+				}
+			}
+			foreach (Collider c in loose)
+			{
+				Bounds b;
+				if (c.WorldBox(out b))
+				{
+					c.cached = b;
+					Take(c, found);
+				}
+			}
+			return found;
+		}
+
+		static void Take(Collider c, List<Collider> found)
+		{
+			if (c.stamp != stamp && !c.destroyed && c.enabled && c.gameObject.active)
+			{
+				c.stamp = stamp;
+				found.Add(c);
+			}
+		}
+
+		// Strict: boxes that only touch do not overlap.
+		static bool Overlap(Bounds a, Bounds b)
+		{
+			Vector3 alo = a.min, ahi = a.max, blo = b.min, bhi = b.max;
+			return alo.x < bhi.x - Touch && ahi.x > blo.x + Touch
+				&& alo.y < bhi.y - Touch && ahi.y > blo.y + Touch
+				&& alo.z < bhi.z - Touch && ahi.z > blo.z + Touch;
+		}
+
+		static bool InMask(Collider c, int layerMask)
+		{
+			return ((1 << c.gameObject.layer) & layerMask) != 0;
+		}
+
+		// The orientation is ignored: the box is axis-aligned.
+		public static bool CheckBox(Vector3 center, Vector3 halfExtents, Quaternion orientation, int layerMask)
+		{
+			Bounds box = new Bounds(center, halfExtents * 2);
+			foreach (Collider c in Candidates(box))
+			{
+				if (InMask(c, layerMask) && Overlap(box, c.cached))
+				{
+					return true;
+				}
+			}
+			return false;
+		}
+
+		// As in Unity, a ray starting inside a box does not hit it.
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask)
+		{
+			hitInfo = new RaycastHit();
+			Vector3 dir = direction.normalized;
+			if (dir.sqrMagnitude == 0)
+			{
+				return false;
+			}
+			float reach = Math.Min(maxDistance, 1e6f);
+			Vector3 end = origin + dir * reach;
+			Vector3 lo = new Vector3(Math.Min(origin.x, end.x), Math.Min(origin.y, end.y), Math.Min(origin.z, end.z));
+			Vector3 hi = new Vector3(Math.Max(origin.x, end.x), Math.Max(origin.y, end.y), Math.Max(origin.z, end.z));
+			Collider best = null;
+			float bestT = maxDistance;
+			foreach (Collider c in Candidates(new Bounds((lo + hi) * 0.5f, hi - lo)))
+			{
+				float t;
+				if (InMask(c, layerMask) && RayBox(origin, dir, c.cached, out t) && t <= bestT)
+				{
+					best = c;
+					bestT = t;
+				}
+			}
+			if (best == null)
+			{
+				return false;
+			}
+			hitInfo.point = origin + dir * bestT;
+			hitInfo.distance = bestT;
+			hitInfo.collider = best;
+			return true;
+		}
+
+		static bool RayBox(Vector3 o, Vector3 d, Bounds b, out float t)
+		{
+			float tmin = float.NegativeInfinity, tmax = float.PositiveInfinity;
+			Vector3 lo = b.min, hi = b.max;
+			float[] os = { o.x, o.y, o.z }, ds = { d.x, d.y, d.z }, los = { lo.x, lo.y, lo.z }, his = { hi.x, hi.y, hi.z };
+			for (int i = 0; i < 3; i++)
+			{
+				if (Math.Abs(ds[i]) < 1e-9f)
+				{
+					if (os[i] < los[i] || os[i] > his[i])
+					{
+						t = 0;
+						return false;
+					}
+					continue;
+				}
+				float t1 = (los[i] - os[i]) / ds[i], t2 = (his[i] - os[i]) / ds[i];
+				tmin = Math.Max(tmin, Math.Min(t1, t2));
+				tmax = Math.Min(tmax, Math.Max(t1, t2));
+			}
+			t = tmin;
+			return tmin <= tmax && tmin >= 0;
+		}
+
+		// One step for every falling body, then OnCollisionEnter for each new overlap with a
+		// collider outside the body's own hierarchy.
+		internal static void Step()
+		{
+			float dt = Time.deltaTime;
+			bodies.RemoveAll(b => b.destroyed);
+			all.RemoveAll(c => c.destroyed);
+			foreach (Rigidbody rb in bodies.ToArray())
+			{
+				if (rb.destroyed || !rb.gameObject.active || rb.isKinematic)
+				{
+					continue;
+				}
+				if (rb.useGravity)
+				{
+					rb.velocity.y -= 9.81f * dt;
+				}
+				rb.transform.position += rb.velocity * dt;
+				Transform root = rb.transform.root;
+				HashSet<Collider> now = new HashSet<Collider>(ReferenceEqualityComparer.Instance);
+				List<Collision> hits = new List<Collision>();
+				foreach (Collider own in rb.GetComponentsInChildren<Collider>())
+				{
+					Bounds b;
+					if (!own.enabled || !own.WorldBox(out b))
+					{
+						continue;
+					}
+					foreach (Collider other in Candidates(b))
+					{
+						if (!ReferenceEquals(other.transform.root, root) && Overlap(b, other.cached) && now.Add(other) && !rb.touching.Contains(other))
+						{
+							hits.Add(Hit(b, other));
+						}
+					}
+				}
+				rb.touching = now;
+				foreach (Collision hit in hits)
+				{
+					if (!rb.destroyed)
+					{
+						rb.gameObject.SendMessage("OnCollisionEnter", hit, SendMessageOptions.DontRequireReceiver);
+					}
+				}
+			}
+		}
+
+		static Collision Hit(Bounds b, Collider other)
+		{
+			Bounds o = other.cached;
+			Vector3 lo = new Vector3(Math.Max(b.min.x, o.min.x), Math.Max(b.min.y, o.min.y), Math.Max(b.min.z, o.min.z));
+			Vector3 hi = new Vector3(Math.Min(b.max.x, o.max.x), Math.Min(b.max.y, o.max.y), Math.Min(b.max.z, o.max.z));
+			Vector3 normal = Vector3.up;
+			if (b.center.y <= o.center.y)
+			{
+				Vector3 depth = hi - lo, away = b.center - o.center;
+				if (depth.x <= depth.y && depth.x <= depth.z)
+				{
+					normal = new Vector3(away.x < 0 ? -1 : 1, 0, 0);
+				}
+				else if (depth.z <= depth.y)
+				{
+					normal = new Vector3(0, 0, away.z < 0 ? -1 : 1);
+				}
+				else
+				{
+					normal = new Vector3(0, away.y < 0 ? -1 : 1, 0);
+				}
+			}
+			Collision c = new Collision();
+			c.gameObject = other.gameObject;
+			c.collider = other;
+			ContactPoint p = new ContactPoint();
+			p.point = (lo + hi) * 0.5f;
+			p.normal = normal;
+			c.contacts = new ContactPoint[] { p };
+			return c;
+		}
+	}
+}
