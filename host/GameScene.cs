@@ -233,7 +233,8 @@ public static class GameScene
 		GameObject button = EngineHost.CreatePrefab("MenuButton");
 		UIFlyout flyout = button.AddComponent<UIFlyout>();
 		PrefabChild(button, "Label").AddComponent<UILabel>();
-		button.AddComponent<UIKeyClick>();
+		// The shortcut wakes a moment after its layer opens, so the key that opened it doesn't pick.
+		button.AddComponent<DelayBehavior>().toEnable = button.AddComponent<UIKeyClick>();
 		GameObject layer = EngineHost.CreatePrefab("MenuLayer");
 		UIFlyoutParent layerParent = layer.AddComponent<UIFlyoutParent>();
 		layer.AddComponent<UIGrid>().cellWidth = 120f;

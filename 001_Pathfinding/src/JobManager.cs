@@ -22,21 +22,10 @@ public class JobManager : MonoBehaviour
 		}
 	}
 	
-	JobManagerData _data = new JobManagerData();
-	
 	/// <summary>
-	/// The jobs, saved and loaded by LevelData. Jobs of data that is replaced lose their alerts.
+	/// The jobs, saved and loaded by LevelData.
 	/// </summary>
-	public JobManagerData data
-	{
-		get { return _data; }
-		set
-		{
-			if(_data != null && _data != value)
-				_data.DestroyAlerts();
-			_data = value;
-		}
-	}
+	public JobManagerData data = new JobManagerData();
 	
 	List<MageBehavior> mages = new List<MageBehavior>();
 	
@@ -132,7 +121,7 @@ public class JobManager : MonoBehaviour
 					{
 						SetIdle(mb);
 					}
-					else if(mb.Ready)
+					else
 					{
 						mb.data.currentState = MageState.WalkingWithDestination;
 						mb.GetComponent<AStarAI>().StartPathNeighbor(activity.location);
@@ -147,7 +136,7 @@ public class JobManager : MonoBehaviour
 		
 		foreach(MageBehavior mb in current)
 		{
-			if(Usable(mb) && mb.Ready && mb.data.currentState == MageState.Idle && !data.assigned.ContainsKey(mb.data.id))
+			if(Usable(mb) && mb.data.currentState == MageState.Idle && !data.assigned.ContainsKey(mb.data.id))
 				TakeJob(mb);
 		}
 	}

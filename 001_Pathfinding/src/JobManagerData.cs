@@ -18,7 +18,7 @@ public class JobManagerData
 	/// After a load (MageManager.Load has made the mages): every job gets again what a save leaves
 	/// out (its alert), and each assigned job goes back to its mage. A mage that was working goes
 	/// on where it stands; one that was on its way walks there again (the JobManager starts the
-	/// walk once the mage has started); a job whose mage is gone goes back in the queue.
+	/// walk); a job whose mage is gone goes back in the queue.
 	/// </summary>
 	public void LinkMages()
 	{
@@ -62,18 +62,5 @@ public class JobManagerData
 				md.currentActivity = null;
 			}
 		}
-	}
-	
-	/// <summary>
-	/// Removes the alerts of every job here, when this data is replaced by another.
-	/// </summary>
-	public void DestroyAlerts()
-	{
-		foreach(MagicActivity activity in queued)
-			activity.behavior.Destroy();
-		foreach(MagicActivity activity in failed)
-			activity.behavior.Destroy();
-		foreach(MagicActivity activity in assigned.Values)
-			activity.behavior.Destroy();
 	}
 }

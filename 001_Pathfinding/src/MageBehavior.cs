@@ -9,8 +9,6 @@ public class MageBehavior : MonoBehaviour
 {
 	public MageData data;
 	
-	bool ready;
-	
 	public string mageName
 	{
 		get { return data.name; }
@@ -24,14 +22,6 @@ public class MageBehavior : MonoBehaviour
 	public MageKnowledge knowledge
 	{
 		get { return data.knowledge; }
-	}
-	
-	/// <summary>
-	/// True once the mage has run a frame, so its AStarAI has started and can seek a path.
-	/// </summary>
-	public bool Ready
-	{
-		get { return ready; }
 	}
 	
 	/// <summary>
@@ -65,6 +55,5 @@ public class MageBehavior : MonoBehaviour
 	{
 		if(data != null)
 			data.position = transform.position;
-		ready = true;
 	}
 }

@@ -81,6 +81,14 @@ public class MageBuildBehavior : MiniBehavior
 			alert.SetValue(1f);
 		// The marker goes and the cell's queued flag clears (BlockBuildAlert) before building.
 		MessageManager.Root.Consume(new ActionMessage_BuildProgress(buildCoord, progress));
+		Finish();
+	}
+	
+	/// <summary>
+	/// The work done at 1000: the block or the furniture stands.
+	/// </summary>
+	protected virtual void Finish()
+	{
 		if(buildType == MenuAction.BuildFurniture)
 			FurnitureManager.Active.CreateFurniture(new FurnitureDetail(buildCoord, blockIndex));
 		else
@@ -113,7 +121,7 @@ public class MageBuildBehavior : MiniBehavior
 		iconName = icon;
 	}
 	
-	public string GetIconName()
+	public virtual string GetIconName()
 	{
 		return UIKnowledgeTypeIcon.GetIconName(KnowledgeType.Prestidigitation);
 	}
@@ -154,7 +162,7 @@ public class MageBuildBehavior : MiniBehavior
 	public override bool Equals(object obj)
 	{
 		MageBuildBehavior other = obj as MageBuildBehavior;
-		if(other == null)
+		if(other == null || other.GetType() != GetType())
 			return false;
 		return buildCoord == other.buildCoord &&
 			blockIndex == other.blockIndex &&

@@ -61,10 +61,6 @@ public class MageManager : MonoBehaviour
 			md.name = "Mage " + (slot + 1);
 		mageData[slot] = md;
 		
-		if(mages.Length != mageData.Length)
-			System.Array.Resize(ref mages, mageData.Length);
-		// A mage still standing in a slot its data left is replaced.
-		RemoveLiveMage(slot);
 		mages[slot] = SpawnMage(md);
 		return mages[slot];
 	}
@@ -75,8 +71,16 @@ public class MageManager : MonoBehaviour
 	/// </summary>
 	public void Load()
 	{
-		for(int i = 0; i < mages.Length; i++)
-			RemoveLiveMage(i);
+		foreach(MageBehavior mage in mages)
+		{
+			if(mage != null)
+			{
+				// Deactivated first: Destroy waits for the end of the frame, and the old mage must
+				// not walk or arrive in the meantime.
+				mage.gameObject.SetActiveRecursively(false);
+				Destroy(mage.gameObject);
+			}
+		}
 		
 		mages = new MageBehavior[mageData.Length];
 		for(int i = 0; i < mageData.Length; i++)
@@ -112,12 +116,7 @@ public class MageManager : MonoBehaviour
 	/// </summary>
 	public MageBehavior GetMage(int id)
 	{
-		for(int i = 0; i < mages.Length; i++)
-		{
-			if(mages[i] != null && mages[i].data != null && mages[i].data.id == id)
-				return mages[i];
-		}
-		return null;
+		return id >= 0 && id < mages.Length ? mages[id] : null;
 	}
 	
 	MageBehavior SpawnMage(MageData md)
@@ -126,27 +125,9 @@ public class MageManager : MonoBehaviour
 		go.name = md.name;
 		
 		MageBehavior mb = go.GetComponent<MageBehavior>();
-		if(mb == null)
-			mb = go.AddComponent<MageBehavior>();
 		mb.data = md;
 		
 		go.transform.parent = transform;
-		go.transform.position = md.position;
-		// The prefab may be kept inactive as a template.
-		go.SetActiveRecursively(true);
 		return mb;
-	}
-	
-	void RemoveLiveMage(int slot)
-	{
-		if(slot < mages.Length && mages[slot] != null)
-		{
-			// Deactivated first: Destroy waits for the end of the frame, and the old mage must not
-			// walk or arrive in the meantime.
-			mages[slot].gameObject.SetActiveRecursively(false);
-			Destroy(mages[slot].gameObject);
-		}
-		if(slot < mages.Length)
-			mages[slot] = null;
 	}
 }

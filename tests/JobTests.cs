@@ -1,0 +1,131 @@
+using NUnit.Framework;
+using UnityEngine;
+
+/// <summary>
+/// A request made by the player is carried out by a mage who walks there.
+/// </summary>
+[TestFixture]
+public class JobTests
+{
+	[SetUp]
+	public void NewWorld()
+	{
+		World.New();
+	}
+
+	[TearDown]
+	public void NoErrors()
+	{
+		World.NoErrors();
+	}
+
+	static void RequestWall(BlockCoord cell)
+	{
+		World.Send(new ActionMessage_PlaceGrid(cell, cell, 3, MenuAction.BuildWall, false, false));
+	}
+
+	[Test]
+	public void WallIsBuiltByAMageWhoWalkedNextToIt()
+	{
+		BlockCoord wall = new BlockCoord(0, 20, 22);
+		RequestWall(wall);
+		World.RunUntil(() => World.Cell(0, 20, 22).blockID == 3, 2000, "the wall stands");
+
+		Assert.AreEqual(1, World.Cell(1, 20, 22).blockID, "its floor on top");
+		Assert.IsFalse(World.Cell(0, 20, 22).buildQueued);
+		Assert.IsFalse(BlockBuildQueue.Active.QueuedBlockExists(wall));
+		MageData builder = null;
+		foreach(MageData mage in MageManager.Active.mageData)
+		{
+			if(mage != null && mage.knowledge[KnowledgeType.Prestidigitation].levelExp > 0)
+				builder = mage;
+		}
+		Assert.IsNotNull(builder, "a mage gained Prestidigitation experience");
+		Assert.LessOrEqual(Vector3.Distance(builder.position, World.Level.GetRealPos(wall)), 1.5f, "the builder stands next to the wall");
+		EngineHost.RunFrame();
+		Assert.IsEmpty(Object.FindObjectsOfType(typeof(BlockBuildAlert)), "the marker is gone");
+		Assert.IsEmpty(Object.FindObjectsOfType(typeof(UITaskAlert)), "the alert is gone");
+		Assert.AreEqual(0, World.JobCount);
+	}
+
+	[Test]
+	public void RemoveRequestTakesAWallDown()
+	{
+		BlockCoord wall = new BlockCoord(0, 20, 22);
+		World.Level.CreateBlock(wall, 3);
+		EngineHost.RunFrames(2);
+		World.Send(new ActionMessage_PlaceGrid(wall, wall, 0, MenuAction.Destroy, true, false));
+		EngineHost.RunFrame();
+		Assert.IsInstanceOf<MageFireballBehavior>(World.Jobs()[0].behavior);
+
+		World.RunUntil(() => World.Cell(0, 20, 22).blockID != 3, 2000, "the wall is down");
+		// The base floor takes back its ground; the floor that stood on the wall goes with it.
+		Assert.AreEqual(5, World.Cell(0, 20, 22).blockID);
+		Assert.AreEqual(0, World.Cell(1, 20, 22).blockID);
+		World.RunUntil(() => World.JobCount == 0, 10, "the job is done");
+	}
+
+	[Test]
+	public void FurnitureRequestPlacesFurnitureAndItsStation()
+	{
+		BlockCoord desk = new BlockCoord(0, 20, 19);
+		World.Send(new ActionMessage_BuildFurniture(desk, 1, MenuAction.BuildFurniture));
+		Assert.IsTrue(BlockBuildQueue.Active.QueuedFurnExists(desk));
+
+		World.RunUntil(() => StationManager.Active.stations.ContainsKey(new StationKey(desk, Station_Type.Study)), 2000, "the desk's station registers");
+		Assert.IsFalse(BlockBuildQueue.Active.QueuedFurnExists(desk));
+		Assert.AreEqual(0, World.JobCount);
+	}
+
+	[Test]
+	public void UnreachableJobWaitsUntilAFloorAppearsBesideIt()
+	{
+		// Walls close the corner cell off from the rest of the floor.
+		World.Level.CreateBlock(new BlockCoord(0, 21, 18), 3);
+		World.Level.CreateBlock(new BlockCoord(0, 21, 19), 3);
+		World.Level.CreateBlock(new BlockCoord(0, 22, 19), 3);
+		EngineHost.RunFrames(3);
+		RequestWall(new BlockCoord(0, 22, 18));
+		World.RunUntil(() => JobManager.Active.data.failed.Count == 1, 1000, "the job is put aside");
+
+		World.Level.CreateBlock(new BlockCoord(0, 21, 19), 1);
+		Assert.AreEqual(0, JobManager.Active.data.failed.Count, "a floor beside it puts it back");
+		World.RunUntil(() => World.Cell(0, 22, 18).blockID == 3, 3000, "the wall is built");
+	}
+
+	[Test]
+	public void CancelledJobIsNotBuilt()
+	{
+		BlockCoord wall = new BlockCoord(0, 20, 22);
+		RequestWall(wall);
+		EngineHost.RunFrames(20);
+		World.Send(new ActionMessage_CancelBuild(wall));
+
+		EngineHost.RunFrames(600);
+		Assert.AreEqual(1, World.Cell(0, 20, 22).blockID, "still the floor");
+		Assert.IsFalse(World.Cell(0, 20, 22).buildQueued);
+		Assert.AreEqual(0, World.JobCount);
+		Assert.IsEmpty(Object.FindObjectsOfType(typeof(BlockBuildAlert)));
+		Assert.IsEmpty(Object.FindObjectsOfType(typeof(UITaskAlert)));
+	}
+
+	[Test]
+	public void GameSavedMidJobGoesOnAfterLoading()
+	{
+		BlockCoord wall = new BlockCoord(0, 20, 22);
+		RequestWall(wall);
+		EngineHost.RunFrame();
+		MageBuildBehavior work = (MageBuildBehavior)World.Jobs()[0].behavior;
+		World.RunUntil(() => work.progress > 300, 2000, "the work is under way");
+		LevelSerializer.Save(World.Level.RenderData, "saves/midjob.dat");
+
+		World.Load("saves/midjob.dat");
+		Assert.IsTrue(World.Cell(0, 20, 22).buildQueued);
+		Assert.AreEqual(1, JobManager.Active.data.assigned.Count, "the job is back with its mage");
+		MageBuildBehavior loaded = (MageBuildBehavior)World.Jobs()[0].behavior;
+		Assert.Greater(loaded.progress, 300f, "it goes on from where it was");
+		World.RunUntil(() => World.Cell(0, 20, 22).blockID == 3, 1000, "the wall stands");
+		EngineHost.RunFrame();
+		Assert.IsEmpty(Object.FindObjectsOfType(typeof(BlockBuildAlert)));
+	}
+}
