@@ -39,8 +39,13 @@ public static class GameScene
 	/// </summary>
 	public static void Start(string savePath)
 	{
-		GameObject carrier = new GameObject("GameLoad");
-		GameLoadBehavior load = carrier.AddComponent<GameLoadBehavior>();
+		GameObject carrier = GameObject.FindWithTag("GameLoad");
+		if(carrier == null)
+		{
+			carrier = new GameObject("GameLoad");
+			carrier.AddComponent<GameLoadBehavior>();
+		}
+		GameLoadBehavior load = carrier.GetComponent<GameLoadBehavior>();
 		load.newLevel = savePath == null;
 		load.filePath = savePath ?? string.Empty;
 		UnityEngine.Object.DontDestroyOnLoad(carrier);

@@ -529,6 +529,17 @@ namespace UnityEngine
 		internal static Object[] Find(Type type, bool firstOnly)
 		{
 			List<Object> found = new List<Object>();
+			// Transforms are not kept with the other components: every live object has one.
+			if (type.IsAssignableFrom(typeof(Transform)))
+			{
+				foreach (GameObject go in objects)
+				{
+					if (!go.destroyed && go.active)
+					{
+						found.Add(go.transform);
+					}
+				}
+			}
 			foreach (Component c in components)
 			{
 				if (!c.destroyed && type.IsInstanceOfType(c) && c.gameObject.active)

@@ -1,0 +1,176 @@
+using System.IO;
+using NUnit.Framework;
+using UnityEngine;
+
+/// <summary>
+/// The player's input, menus and windows, driven by the host's typed input.
+/// </summary>
+[TestFixture]
+public class PlayerTests
+{
+	[SetUp]
+	public void NewWorld()
+	{
+		World.New();
+	}
+
+	[TearDown]
+	public void NoErrors()
+	{
+		World.NoErrors();
+	}
+
+	static void Type(params string[] lines)
+	{
+		foreach(string line in lines)
+		{
+			HostInput.Run(line);
+		}
+	}
+
+	static GameObject Find(string name)
+	{
+		return HostInput.FindActive(name);
+	}
+
+	/// <summary>
+	/// Opens the build menu and picks an item by its shortcut, once the shortcuts are awake.
+	/// </summary>
+	static void Choose(string shortcut)
+	{
+		Type("key B", "frames 8", "key " + shortcut, "");
+	}
+
+	[Test]
+	public void BuildWallFromTheMenuQueuesAWallWhereClicked()
+	{
+		Choose("W");
+		Assert.IsNull(Find("BuildMenu"), "the menu closed");
+		Type("click 0 20 22", "");
+		Assert.IsTrue(BlockBuildQueue.Active.QueuedBlockExists(new BlockCoord(0, 20, 22)));
+		Assert.AreEqual(3, ((MageBuildBehavior)World.Jobs()[0].behavior).blockIndex);
+	}
+
+	[Test]
+	public void DestroyToolQueuesAFireballOnTheWall()
+	{
+		World.Level.CreateBlock(new BlockCoord(0, 20, 22), 3);
+		EngineHost.RunFrames(2);
+		Choose("D");
+		// The wall's face, seen from the floor cell beside it.
+		Type("click 0 19 22", "");
+		Assert.AreEqual(1, World.JobCount);
+		Assert.IsInstanceOf<MageFireballBehavior>(World.Jobs()[0].behavior);
+		Assert.AreEqual(new BlockCoord(0, 20, 22), World.Jobs()[0].behavior.GetTarget());
+	}
+
+	[Test]
+	public void CancelToolDropsAQueuedBuild()
+	{
+		BlockCoord wall = new BlockCoord(0, 20, 22);
+		World.Send(new ActionMessage_PlaceGrid(wall, wall, 3, MenuAction.BuildWall, false, false));
+		EngineHost.RunFrames(2);
+		Choose("C");
+		Type("click 0 20 22", "");
+		Assert.IsFalse(BlockBuildQueue.Active.QueuedBlockExists(wall));
+		Assert.IsFalse(World.Cell(0, 20, 22).buildQueued);
+		Assert.AreEqual(0, World.JobCount);
+	}
+
+	[Test]
+	public void FloorKeysChangeTheFloorInView()
+	{
+		Type("key PageUp");
+		Assert.AreEqual(1, World.Level.CurFloor);
+		Type("key PageDown", "key PageDown");
+		Assert.AreEqual(0, World.Level.CurFloor, "no floor below the base");
+	}
+
+	[Test]
+	public void TurningTheViewChangesTheCutawayMask()
+	{
+		int before = World.Level.lookMask;
+		Type("key End");
+		Assert.AreNotEqual(before, World.Level.lookMask);
+	}
+
+	[Test]
+	public void OptionCheckboxesSwitchCutaways()
+	{
+		Type("click WallCutaways");
+		Assert.IsFalse(World.Level.cutawayWalls);
+		Assert.IsTrue(World.Level.cutawayFloors);
+		Type("click FloorCutaways", "click WallCutaways");
+		Assert.IsFalse(World.Level.cutawayFloors);
+		Assert.IsTrue(World.Level.cutawayWalls);
+		Type("click FloorCutaways");
+	}
+
+	[Test]
+	public void BuildMenuOpensMovesAndClosesWithKeys()
+	{
+		Type("key B");
+		Assert.IsNotNull(Find("BuildMenu"));
+		Assert.IsNull(Find("Player"), "the player waits while the menu is open");
+		GameObject first = UICamera.selectedObject;
+		Assert.AreEqual("Build Wall", first.GetComponentInChildren<UILabel>().text.Replace("[000000]", "").Replace("[-]", ""));
+
+		Type("key DownArrow", "key DownArrow", "key DownArrow");
+		Assert.AreEqual("Furniture...", UICamera.selectedObject.GetComponentInChildren<UILabel>().text.Replace("[000000]", "").Replace("[-]", ""));
+		Type("key RightArrow");
+		Assert.AreEqual("Study Desk", UICamera.selectedObject.GetComponentInChildren<UILabel>().text.Replace("[000000]", "").Replace("[-]", ""), "the flyout opened");
+
+		Type("key Escape");
+		Assert.IsNotNull(Find("BuildMenu"), "Escape closes the flyout only");
+		Type("key Escape", "");
+		Assert.IsNull(Find("BuildMenu"));
+		Assert.IsNotNull(Find("Player"));
+	}
+
+	[Test]
+	public void SaveAsWritesAFileTheLoadListShowsAndAsksBeforeOverwriting()
+	{
+		Type("click SaveAs");
+		Find("Name").GetComponent<UIInput>().text = "slot1";
+		Type("click SaveGame");
+		Assert.IsTrue(File.Exists(Path.Combine("saves", "slot1.dat")));
+		Assert.IsNull(Find("SaveWindow"), "the window closed");
+
+		Type("click Load");
+		bool listed = false;
+		foreach(UILabel label in Find("Saves").GetComponentsInChildren<UILabel>())
+		{
+			listed |= label.text == "slot1";
+		}
+		Assert.IsTrue(listed, "the Load list shows it");
+
+		Type("click SaveAs", "click SaveGame");
+		Assert.IsNotNull(Find("OverwriteWindow"), "asks before overwriting");
+		StringAssert.Contains("slot1", Find("Question").GetComponent<UILabel>().text);
+		Type("click Yes");
+		Assert.IsNull(Find("SaveWindow"));
+		Find("LoadWindow").SetActiveRecursively(false);
+	}
+
+	[Test]
+	public void MageWindowListsTheMagesAndAStudyBoxChangesAStudy()
+	{
+		Type("key M", "");
+		Transform lines = Find("Lines").transform;
+		Assert.AreEqual(5, lines.childCount);
+		UIStudyBox box = lines.GetChild(0).GetComponentInChildren<UIStudyBox>();
+		Assert.IsTrue(box.parentMage.GetStudyOption(box.studyType));
+
+		box.SendMessage("OnClick");
+		Assert.IsFalse(box.parentMage.GetStudyOption(box.studyType));
+		box.SendMessage("OnClick");
+		Type("click MageButton");
+	}
+
+	[Test]
+	public void CrystalPanelShowsTheCentreCrystalsPower()
+	{
+		UILabel power = Find("PowerText").GetComponent<UILabel>();
+		World.RunUntil(() => power.text == "50", 200, "the crystal's 50");
+	}
+}
