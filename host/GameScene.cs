@@ -250,12 +250,20 @@ public static class GameScene
 		master.ButtonTemplate = flyout;
 		master.MenuLayerTemplate = layerParent;
 
-		GameObject opener = Child(null, "BuildButton");
+		Opener("BuildButton", menu, player, KeyCode.B);
+	}
+
+	/// <summary>
+	/// A button that opens and closes a window, hiding the player while it is open.
+	/// </summary>
+	static void Opener(string name, GameObject window, PlayerControllerNormal player, KeyCode key)
+	{
+		GameObject opener = Child(null, name);
 		opener.AddComponent<BoxCollider>();
 		UIParentChild parentChild = opener.AddComponent<UIParentChild>();
-		parentChild.childMenu = menu.transform;
+		parentChild.childMenu = window.transform;
 		parentChild.playerController = player;
-		opener.AddComponent<UIKeyClick>().shortcutKey = KeyCode.B;
+		opener.AddComponent<UIKeyClick>().shortcutKey = key;
 	}
 
 	static MenuItemData MenuItem(string name, KeyCode key, MenuAction action, int buildIndex, MenuData child)
@@ -379,12 +387,7 @@ public static class GameScene
 		mageLine.checkboxTemplate = study.transform;
 		mages.lineTemplate = mageLine;
 
-		GameObject opener = Child(null, "MageButton");
-		opener.AddComponent<BoxCollider>();
-		UIParentChild parentChild = opener.AddComponent<UIParentChild>();
-		parentChild.childMenu = window.transform;
-		parentChild.playerController = player;
-		opener.AddComponent<UIKeyClick>().shortcutKey = KeyCode.M;
+		Opener("MageButton", window, player, KeyCode.M);
 		window.SetActiveRecursively(false);
 	}
 

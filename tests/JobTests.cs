@@ -5,20 +5,8 @@ using UnityEngine;
 /// A request made by the player is carried out by a mage who walks there.
 /// </summary>
 [TestFixture]
-public class JobTests
+public class JobTests : WorldFixture
 {
-	[SetUp]
-	public void NewWorld()
-	{
-		World.New();
-	}
-
-	[TearDown]
-	public void NoErrors()
-	{
-		World.NoErrors();
-	}
-
 	static void RequestWall(BlockCoord cell)
 	{
 		World.Send(new ActionMessage_PlaceGrid(cell, cell, 3, MenuAction.BuildWall, false, false));

@@ -6,20 +6,8 @@ using UnityEngine;
 /// The player's input, menus and windows, driven by the host's typed input.
 /// </summary>
 [TestFixture]
-public class PlayerTests
+public class PlayerTests : WorldFixture
 {
-	[SetUp]
-	public void NewWorld()
-	{
-		World.New();
-	}
-
-	[TearDown]
-	public void NoErrors()
-	{
-		World.NoErrors();
-	}
-
 	static void Type(params string[] lines)
 	{
 		foreach(string line in lines)

@@ -98,3 +98,21 @@ public static class World
 		Assert.IsEmpty(errors);
 	}
 }
+
+/// <summary>
+/// A test that starts from a new world and leaves no engine error behind.
+/// </summary>
+public abstract class WorldFixture
+{
+	[SetUp]
+	public void NewWorld()
+	{
+		World.New();
+	}
+
+	[TearDown]
+	public void NoErrors()
+	{
+		World.NoErrors();
+	}
+}

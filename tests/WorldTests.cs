@@ -5,20 +5,8 @@ using UnityEngine;
 /// Save files, the build queue's order and the support of blocks.
 /// </summary>
 [TestFixture]
-public class WorldTests
+public class WorldTests : WorldFixture
 {
-	[SetUp]
-	public void NewWorld()
-	{
-		World.New();
-	}
-
-	[TearDown]
-	public void NoErrors()
-	{
-		World.NoErrors();
-	}
-
 	[Test]
 	public void SavedWorldLoadsWithItsBlocksQueuedBuildAndFurniture()
 	{
