@@ -69,10 +69,5 @@ namespace UnityEngine
 		{
 			return Engine.StartCoroutine(this, routine);
 		}
-
-		public void StopAllCoroutines()
-		{
-			Engine.StopCoroutines(this);
-		}
 	}
 }

@@ -47,7 +47,6 @@ namespace UnityEngine
 
 		public static bool QuitRequested { get { return Engine.quit; } }
 		public static List<Exception> Errors { get { return Engine.errors; } }
-		public static int FrameCount { get { return Engine.frames; } }
 	}
 
 	internal static class Engine

@@ -44,16 +44,6 @@ namespace UnityEngine
 		{
 			Console.Out.WriteLine(message ?? "Null");
 		}
-
-		public static void LogWarning(object message)
-		{
-			Console.Error.WriteLine(message);
-		}
-
-		public static void LogError(object message)
-		{
-			Console.Error.WriteLine(message);
-		}
 	}
 
 	public static class Application

@@ -9,7 +9,6 @@ namespace UnityEngine
 	public class Collider : Component
 	{
 		[SerializeField] bool m_Enabled = true;
-		public bool isTrigger;
 
 		// Physics' own record: the box last filed in its grid, and the cells it covers.
 		[NonSerialized] internal Bounds cached;
@@ -131,8 +130,6 @@ namespace UnityEngine
 	public class Rigidbody : Component
 	{
 		public Vector3 velocity;
-		public bool useGravity = true;
-		public bool isKinematic;
 		[NonSerialized] internal HashSet<Collider> touching = new HashSet<Collider>(ReferenceEqualityComparer.Instance);
 	}
 
@@ -147,15 +144,6 @@ namespace UnityEngine
 		public GameObject gameObject;
 		public Collider collider;
 		public ContactPoint[] contacts;
-	}
-
-	public struct RaycastHit
-	{
-		public Vector3 point;
-		public float distance;
-		public Collider collider;
-
-		public Transform transform { get { return collider != null ? collider.transform : null; } }
 	}
 
 	public static class Physics
@@ -387,64 +375,6 @@ namespace UnityEngine
 			return false;
 		}
 
-		// As in Unity, a ray starting inside a box does not hit it.
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask)
-		{
-			hitInfo = new RaycastHit();
-			Vector3 dir = direction.normalized;
-			if (dir.sqrMagnitude == 0)
-			{
-				return false;
-			}
-			float reach = Math.Min(maxDistance, 1e6f);
-			Vector3 end = origin + dir * reach;
-			Vector3 lo = new Vector3(Math.Min(origin.x, end.x), Math.Min(origin.y, end.y), Math.Min(origin.z, end.z));
-			Vector3 hi = new Vector3(Math.Max(origin.x, end.x), Math.Max(origin.y, end.y), Math.Max(origin.z, end.z));
-			Collider best = null;
-			float bestT = maxDistance;
-			foreach (Collider c in Candidates(new Bounds((lo + hi) * 0.5f, hi - lo)))
-			{
-				float t;
-				if (InMask(c, layerMask) && RayBox(origin, dir, c.cached, out t) && t <= bestT)
-				{
-					best = c;
-					bestT = t;
-				}
-			}
-			if (best == null)
-			{
-				return false;
-			}
-			hitInfo.point = origin + dir * bestT;
-			hitInfo.distance = bestT;
-			hitInfo.collider = best;
-			return true;
-		}
-
-		static bool RayBox(Vector3 o, Vector3 d, Bounds b, out float t)
-		{
-			float tmin = float.NegativeInfinity, tmax = float.PositiveInfinity;
-			Vector3 lo = b.min, hi = b.max;
-			float[] os = { o.x, o.y, o.z }, ds = { d.x, d.y, d.z }, los = { lo.x, lo.y, lo.z }, his = { hi.x, hi.y, hi.z };
-			for (int i = 0; i < 3; i++)
-			{
-				if (Math.Abs(ds[i]) < 1e-9f)
-				{
-					if (os[i] < los[i] || os[i] > his[i])
-					{
-						t = 0;
-						return false;
-					}
-					continue;
-				}
-				float t1 = (los[i] - os[i]) / ds[i], t2 = (his[i] - os[i]) / ds[i];
-				tmin = Math.Max(tmin, Math.Min(t1, t2));
-				tmax = Math.Min(tmax, Math.Max(t1, t2));
-			}
-			t = tmin;
-			return tmin <= tmax && tmin >= 0;
-		}
-
 		// One step for every falling body, then OnCollisionEnter for each new overlap with a
 		// collider outside the body's own hierarchy.
 		internal static void Step()
@@ -454,14 +384,11 @@ namespace UnityEngine
 			all.RemoveAll(c => c.destroyed);
 			foreach (Rigidbody rb in bodies.ToArray())
 			{
-				if (rb.destroyed || !rb.gameObject.active || rb.isKinematic)
+				if (rb.destroyed || !rb.gameObject.active)
 				{
 					continue;
 				}
-				if (rb.useGravity)
-				{
-					rb.velocity.y -= 9.81f * dt;
-				}
+				rb.velocity.y -= 9.81f * dt;
 				rb.transform.position += rb.velocity * dt;
 				Transform root = rb.transform.root;
 				HashSet<Collider> now = new HashSet<Collider>(ReferenceEqualityComparer.Instance);

@@ -140,11 +140,6 @@ namespace UnityEngine
 			return subMeshes[submesh];
 		}
 
-		public void SetTriangles(int[] tris, int submesh)
-		{
-			subMeshes[submesh] = tris ?? new int[0];
-		}
-
 		public void Clear()
 		{
 			vertices = new Vector3[0];

@@ -502,12 +502,6 @@ namespace UnityEngine
 			Vector3 lo = min, hi = max;
 			return p.x >= lo.x && p.x <= hi.x && p.y >= lo.y && p.y <= hi.y && p.z >= lo.z && p.z <= hi.z;
 		}
-
-		public bool Intersects(Bounds o)
-		{
-			Vector3 lo = min, hi = max, olo = o.min, ohi = o.max;
-			return lo.x <= ohi.x && hi.x >= olo.x && lo.y <= ohi.y && hi.y >= olo.y && lo.z <= ohi.z && hi.z >= olo.z;
-		}
 	}
 
 	public struct LayerMask
@@ -532,8 +526,6 @@ namespace UnityEngine
 		public static int Abs(int v) { return Math.Abs(v); }
 		public static float Abs(float v) { return Math.Abs(v); }
 		public static float Floor(float v) { return (float)Math.Floor(v); }
-		public static int FloorToInt(float v) { return (int)Math.Floor(v); }
-		public static int RoundToInt(float v) { return (int)Math.Round(v); }
 		public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
 		public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
 		public static float Min(float a, float b) { return a < b ? a : b; }
@@ -561,11 +553,6 @@ namespace UnityEngine
 			float l2 = length * 2;
 			t -= (float)Math.Floor(t / l2) * l2;
 			return length - Math.Abs(t - length);
-		}
-
-		public static bool Approximately(float a, float b)
-		{
-			return Math.Abs(b - a) < Math.Max(1e-6f * Math.Max(Math.Abs(a), Math.Abs(b)), 1.1920929E-07f * 8);
 		}
 	}
 }
