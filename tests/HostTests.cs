@@ -52,6 +52,7 @@ public class HostTests
 			Assert.AreEqual(0, World.Level.GetBlockCoord(mage.transform.position).Floor, "on the base floor");
 		}
 		Assert.AreEqual(2, Object.FindObjectsOfType(typeof(FurnitureBehavior)).Length);
+		Assert.AreEqual("v " + UIVersionText.VersionNum, HostInput.FindActive("Version").GetComponent<UILabel>().text);
 
 		foreach(string line in new string[] { "key B", "frames 8", "key W", "", "hover 0 20 22", "click 0 20 22", "frames 1500" })
 		{

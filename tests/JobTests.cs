@@ -51,6 +51,9 @@ public class JobTests : WorldFixture
 		Assert.AreEqual(5, World.Cell(0, 20, 22).blockID);
 		Assert.AreEqual(0, World.Cell(1, 20, 22).blockID);
 		World.RunUntil(() => World.JobCount == 0, 10, "the job is done");
+		// The pieces fall, hit the ground and explode.
+		World.RunUntil(() => Object.FindObjectsOfType(typeof(BlockDeath)).Length == 0, 100, "the pieces are gone");
+		Assert.IsNotEmpty(Object.FindObjectsOfType(typeof(KillParticle)), "in an explosion");
 	}
 
 	[Test]

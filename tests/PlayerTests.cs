@@ -118,6 +118,7 @@ public class PlayerTests : WorldFixture
 	[Test]
 	public void SaveAsWritesAFileTheLoadListShowsAndAsksBeforeOverwriting()
 	{
+		World.Level.CreateBlock(new BlockCoord(0, 20, 22), 3);
 		Type("click SaveAs");
 		Find("Name").GetComponent<UIInput>().text = "slot1";
 		Type("click SaveGame");
@@ -125,19 +126,49 @@ public class PlayerTests : WorldFixture
 		Assert.IsNull(Find("SaveWindow"), "the window closed");
 
 		Type("click Load");
-		bool listed = false;
+		UICheckbox entry = null;
 		foreach(UILabel label in Find("Saves").GetComponentsInChildren<UILabel>())
 		{
-			listed |= label.text == "slot1";
+			if(label.text == "slot1")
+				entry = label.transform.parent.GetComponent<UICheckbox>();
 		}
-		Assert.IsTrue(listed, "the Load list shows it");
+		Assert.IsNotNull(entry, "the Load list shows it");
 
 		Type("click SaveAs", "click SaveGame");
 		Assert.IsNotNull(Find("OverwriteWindow"), "asks before overwriting");
 		StringAssert.Contains("slot1", Find("Question").GetComponent<UILabel>().text);
 		Type("click Yes");
 		Assert.IsNull(Find("SaveWindow"));
-		Find("LoadWindow").SetActiveRecursively(false);
+
+		World.Level.RemoveBlockFull(new BlockCoord(0, 20, 22));
+		entry.SendMessage("OnClick");
+		Type("click LoadGame", "");
+		Assert.AreEqual(3, World.Cell(0, 20, 22).blockID, "the saved world is loaded");
+	}
+
+	[Test]
+	public void FileMenuNewStartsANewWorld()
+	{
+		World.Level.CreateBlock(new BlockCoord(0, 20, 22), 3);
+		Type("click New", "");
+		Assert.AreEqual(1, World.Cell(0, 20, 22).blockID);
+		Assert.AreEqual(5, Object.FindObjectsOfType(typeof(MageBehavior)).Length);
+	}
+
+	[Test]
+	public void MaterialChoiceCountsWithItsButtons()
+	{
+		UILabel count = Find("Count").GetComponent<UILabel>();
+		Type("click Add", "click Add");
+		Assert.AreEqual("2", count.text);
+		Type("click Subtract");
+		Assert.AreEqual("1", count.text);
+		Type("click All");
+		Assert.AreEqual("10", count.text);
+		Type("click Add");
+		Assert.AreEqual("10", count.text, "no more than all");
+		Type("click None", "click Subtract");
+		Assert.AreEqual("0", count.text, "no fewer than none");
 	}
 
 	[Test]
@@ -152,6 +183,9 @@ public class PlayerTests : WorldFixture
 		box.SendMessage("OnClick");
 		Assert.IsFalse(box.parentMage.GetStudyOption(box.studyType));
 		box.SendMessage("OnClick");
+
+		lines.GetChild(1).SendMessage("OnClick");
+		Assert.AreEqual(MageManager.Active.mageData[1].name, Find("MageDetail").GetComponent<UIMageDetail>().mageNameLabel.text, "a line shows its mage in the detail panel");
 		Type("click MageButton");
 	}
 
