@@ -610,21 +610,7 @@ namespace UnityEngine
 
 		internal static Object Instantiate(Object original, bool place, Vector3 position, Quaternion rotation)
 		{
-			if ((object)original == null)
-			{
-				throw new ArgumentException("The Object you want to instantiate is null.");
-			}
-			GameObject src = original as GameObject;
-			if (original is Component)
-			{
-				src = ((Component)original).gameObject;
-			}
-			if (src == null)
-			{
-				Object copy = original.CloneRaw();
-				copy.objName = original.objName + "(Clone)";
-				return copy;
-			}
+			GameObject src = original is Component ? ((Component)original).gameObject : (GameObject)original;
 			Dictionary<object, object> map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
 			List<Component> originals = new List<Component>();
 			List<GameObject> made = new List<GameObject>();

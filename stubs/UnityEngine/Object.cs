@@ -26,15 +26,6 @@ namespace UnityEngine
 			return this;
 		}
 
-		// Instantiate of a plain asset (not a GameObject or a Component).
-		internal Object CloneRaw()
-		{
-			Object copy = (Object)MemberwiseClone();
-			copy.destroyed = false;
-			copy.dying = false;
-			return copy;
-		}
-
 		static bool IsNull(Object o)
 		{
 			return (object)o == null || o.destroyed;
@@ -73,11 +64,6 @@ namespace UnityEngine
 		public override int GetHashCode()
 		{
 			return RuntimeHelpers.GetHashCode(this);
-		}
-
-		public override string ToString()
-		{
-			return name + " (" + GetType().FullName + ")";
 		}
 
 		public static Object Instantiate(Object original)
