@@ -12,6 +12,19 @@ public class JobTests : WorldFixture
 		World.Send(new ActionMessage_PlaceGrid(cell, cell, 3, MenuAction.BuildWall, false, false));
 	}
 
+	/// <summary>
+	/// The mage who gained Prestidigitation experience.
+	/// </summary>
+	static MageBehavior Builder()
+	{
+		foreach(MageBehavior mage in Object.FindObjectsOfType(typeof(MageBehavior)))
+		{
+			if(mage.knowledge[KnowledgeType.Prestidigitation].levelExp > 0)
+				return mage;
+		}
+		return null;
+	}
+
 	[Test]
 	public void WallIsBuiltByAMageWhoWalkedNextToIt()
 	{
@@ -22,14 +35,9 @@ public class JobTests : WorldFixture
 		Assert.AreEqual(1, World.Cell(1, 20, 22).blockID, "its floor on top");
 		Assert.IsFalse(World.Cell(0, 20, 22).buildQueued);
 		Assert.IsFalse(BlockBuildQueue.Active.QueuedBlockExists(wall));
-		MageData builder = null;
-		foreach(MageData mage in MageManager.Active.mageData)
-		{
-			if(mage != null && mage.knowledge[KnowledgeType.Prestidigitation].levelExp > 0)
-				builder = mage;
-		}
+		MageBehavior builder = Builder();
 		Assert.IsNotNull(builder, "a mage gained Prestidigitation experience");
-		Assert.LessOrEqual(Vector3.Distance(builder.position, World.Level.GetRealPos(wall)), 1.5f, "the builder stands next to the wall");
+		Assert.LessOrEqual(Vector3.Distance(builder.transform.position, World.Level.GetRealPos(wall)), 1.5f, "the builder stands next to the wall");
 		EngineHost.RunFrame();
 		Assert.IsEmpty(Object.FindObjectsOfType(typeof(BlockBuildAlert)), "the marker is gone");
 		Assert.IsEmpty(Object.FindObjectsOfType(typeof(UITaskAlert)), "the alert is gone");
@@ -82,6 +90,18 @@ public class JobTests : WorldFixture
 		World.Level.CreateBlock(new BlockCoord(0, 21, 19), 1);
 		Assert.AreEqual(0, JobManager.Active.data.failed.Count, "a floor beside it puts it back");
 		World.RunUntil(() => World.Cell(0, 22, 18).blockID == 3, 3000, "the wall is built");
+	}
+
+	[Test]
+	public void MageClimbsAStairToBuildAbove()
+	{
+		World.Level.CreateBlock(new BlockCoord(0, 19, 22), 2);
+		Assert.AreEqual(4, World.Cell(1, 19, 22).blockID, "the stair's top");
+		EngineHost.RunFrames(3);
+		// Only the top of the stair stands beside this cell.
+		RequestWall(new BlockCoord(2, 19, 22));
+		World.RunUntil(() => World.Cell(2, 19, 22).blockID == 3, 3000, "the wall is built");
+		Assert.AreEqual(1, World.Level.GetBlockCoord(Builder().transform.position).Floor, "the builder went up");
 	}
 
 	[Test]

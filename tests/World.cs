@@ -2,11 +2,10 @@ using System;
 using System.Collections.Generic;
 using NUnit.Framework;
 using UnityEngine;
-using Object = UnityEngine.Object;
 
 /// <summary>
-/// What the tests share: a new world with no jobs left from another test, frames run until
-/// something holds, and the engine's errors, which no test may leave.
+/// What the tests share: a new world, frames run until something holds, and the engine's errors,
+/// which no test may leave.
 /// </summary>
 public static class World
 {
@@ -16,16 +15,12 @@ public static class World
 	}
 
 	/// <summary>
-	/// A new world, with no build queued or job left from another test, whose mages all know both kinds of magic, so that any of them may take a job.
+	/// A new world, as the File menu's New makes it, whose mages all know both kinds of magic, so
+	/// that any of them may take a job.
 	/// </summary>
 	public static void New()
 	{
-		foreach(BlockBuildAlert queued in Object.FindObjectsOfType(typeof(BlockBuildAlert)))
-		{
-			queued.Remove();
-		}
-		JobManager.Active.data = new JobManagerData();
-		Level.ReloadNewWorld();
+		LoadScene(true, string.Empty);
 		foreach(MageData mage in MageManager.Active.mageData)
 		{
 			if(mage != null)
@@ -36,7 +31,6 @@ public static class World
 				}
 			}
 		}
-		EngineHost.RunFrames(2);
 	}
 
 	/// <summary>
@@ -52,13 +46,20 @@ public static class World
 	}
 
 	/// <summary>
-	/// Loads a save file as the File menu does: the GameLoad carrier names it, then the scene is
-	/// loaded again.
+	/// Loads a save file as the File menu does.
 	/// </summary>
 	public static void Load(string path)
 	{
+		LoadScene(false, path);
+	}
+
+	/// <summary>
+	/// The GameLoad carrier says what to start, then the scene is loaded again.
+	/// </summary>
+	static void LoadScene(bool newLevel, string path)
+	{
 		GameLoadBehavior carrier = GameObject.FindWithTag("GameLoad").GetComponent<GameLoadBehavior>();
-		carrier.newLevel = false;
+		carrier.newLevel = newLevel;
 		carrier.filePath = path;
 		Application.LoadLevel(GameScene.Name);
 		EngineHost.RunFrames(2);
