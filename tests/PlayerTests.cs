@@ -94,19 +94,26 @@ public class PlayerTests : WorldFixture
 		Type("click FloorCutaways");
 	}
 
+	/// <summary>
+	/// The selected menu button's text, without the colour of its shortcut letter.
+	/// </summary>
+	static string SelectedLabel()
+	{
+		return UICamera.selectedObject.GetComponentInChildren<UILabel>().text.Replace("[000000]", "").Replace("[-]", "");
+	}
+
 	[Test]
 	public void BuildMenuOpensMovesAndClosesWithKeys()
 	{
 		Type("key B");
 		Assert.IsNotNull(Find("BuildMenu"));
 		Assert.IsNull(Find("Player"), "the player waits while the menu is open");
-		GameObject first = UICamera.selectedObject;
-		Assert.AreEqual("Build Wall", first.GetComponentInChildren<UILabel>().text.Replace("[000000]", "").Replace("[-]", ""));
+		Assert.AreEqual("Build Wall", SelectedLabel());
 
 		Type("key DownArrow", "key DownArrow", "key DownArrow");
-		Assert.AreEqual("Furniture...", UICamera.selectedObject.GetComponentInChildren<UILabel>().text.Replace("[000000]", "").Replace("[-]", ""));
+		Assert.AreEqual("Furniture...", SelectedLabel());
 		Type("key RightArrow");
-		Assert.AreEqual("Study Desk", UICamera.selectedObject.GetComponentInChildren<UILabel>().text.Replace("[000000]", "").Replace("[-]", ""), "the flyout opened");
+		Assert.AreEqual("Study Desk", SelectedLabel(), "the flyout opened");
 
 		Type("key Escape");
 		Assert.IsNotNull(Find("BuildMenu"), "Escape closes the flyout only");
