@@ -4,9 +4,8 @@ using UnityEngine;
 /// <summary>
 /// Stand-in for the MeshCombineUtility of Unity's standard assets, written for this project.
 /// Combine merges the instances from diff on into one new Mesh: each instance's vertices go through
-/// its transform, its normals (when it has them) through the transform's direction part, its uv
-/// are copied, and the triangles of its subMeshIndex are offset by the vertices already taken. It
-/// stops before the vertex count would pass 65000 (taking at least one instance) and moves diff
+/// its transform, and the triangles of its subMeshIndex are offset by the vertices already taken.
+/// It stops before the vertex count would pass 65000 (taking at least one instance) and moves diff
 /// past the instances it took. generateStrips changes nothing: the triangles are the same.
 /// </summary>
 public class MeshCombineUtilityIncluded
@@ -22,69 +21,30 @@ public class MeshCombineUtilityIncluded
 
 	public static Mesh Combine(MeshInstance[] combines, bool generateStrips, ref int diff)
 	{
-		int end = diff;
-		int vertexCount = 0;
-		bool allNormals = true;
-		bool allUv = true;
-		while(end < combines.Length)
+		List<Vector3> vertices = new List<Vector3>();
+		List<int> triangles = new List<int>();
+		for(; diff < combines.Length; diff++)
 		{
-			Mesh mesh = combines[end].mesh;
-			int count = mesh.vertices.Length;
-			if(end > diff && vertexCount + count > MaxVertices)
+			MeshInstance instance = combines[diff];
+			Vector3[] meshVertices = instance.mesh.vertices;
+			if(vertices.Count > 0 && vertices.Count + meshVertices.Length > MaxVertices)
 			{
 				break;
 			}
-			vertexCount += count;
-			allNormals = allNormals && mesh.normals != null && mesh.normals.Length == count;
-			allUv = allUv && mesh.uv != null && mesh.uv.Length == count;
-			end++;
-		}
-
-		List<Vector3> vertices = new List<Vector3>(vertexCount);
-		List<Vector3> normals = new List<Vector3>(vertexCount);
-		List<Vector2> uv = new List<Vector2>(vertexCount);
-		List<int> triangles = new List<int>();
-		for(int i = diff; i < end; i++)
-		{
-			MeshInstance instance = combines[i];
-			Mesh mesh = instance.mesh;
 			int offset = vertices.Count;
-			Vector3[] meshVertices = mesh.vertices;
-			for(int v = 0; v < meshVertices.Length; v++)
+			foreach(Vector3 v in meshVertices)
 			{
-				vertices.Add(instance.transform.MultiplyPoint(meshVertices[v]));
+				vertices.Add(instance.transform.MultiplyPoint(v));
 			}
-			if(allNormals)
+			foreach(int t in instance.mesh.GetTriangles(instance.subMeshIndex))
 			{
-				Vector3[] meshNormals = mesh.normals;
-				for(int n = 0; n < meshNormals.Length; n++)
-				{
-					normals.Add(instance.transform.MultiplyVector(meshNormals[n]).normalized);
-				}
-			}
-			if(allUv)
-			{
-				uv.AddRange(mesh.uv);
-			}
-			int[] meshTriangles = mesh.GetTriangles(instance.subMeshIndex);
-			for(int t = 0; t < meshTriangles.Length; t++)
-			{
-				triangles.Add(meshTriangles[t] + offset);
+				triangles.Add(t + offset);
 			}
 		}
-		diff = end;
 
 		Mesh combined = new Mesh();
 		combined.name = "Combined Mesh";
 		combined.vertices = vertices.ToArray();
-		if(allNormals)
-		{
-			combined.normals = normals.ToArray();
-		}
-		if(allUv)
-		{
-			combined.uv = uv.ToArray();
-		}
 		combined.triangles = triangles.ToArray();
 		return combined;
 	}

@@ -31,11 +31,6 @@ namespace UnityEngine
 		{
 			return max <= min ? min : rng.Next(min, max);
 		}
-
-		public static float Range(float min, float max)
-		{
-			return min + (float)rng.NextDouble() * (max - min);
-		}
 	}
 
 	public static class Debug

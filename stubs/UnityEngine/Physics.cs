@@ -82,33 +82,9 @@ namespace UnityEngine
 		}
 	}
 
+	// Only made by the mesh combiner when asked to (never here): no box, so it touches nothing.
 	public class MeshCollider : Collider
 	{
-		public Mesh sharedMesh;
-
-		internal override bool WorldBox(out Bounds b)
-		{
-			Mesh mesh = sharedMesh;
-			if (mesh == null)
-			{
-				MeshFilter filter = GetComponent<MeshFilter>();
-				mesh = filter != null ? filter.sharedMesh : null;
-			}
-			if (mesh == null || mesh.vertices.Length == 0)
-			{
-				return base.WorldBox(out b);
-			}
-			Matrix4x4 m = transform.localToWorldMatrix;
-			Vector3 lo = m.MultiplyPoint3x4(mesh.vertices[0]), hi = lo;
-			foreach (Vector3 v in mesh.vertices)
-			{
-				Vector3 w = m.MultiplyPoint3x4(v);
-				lo = new Vector3(Math.Min(lo.x, w.x), Math.Min(lo.y, w.y), Math.Min(lo.z, w.z));
-				hi = new Vector3(Math.Max(hi.x, w.x), Math.Max(hi.y, w.y), Math.Max(hi.z, w.z));
-			}
-			b = new Bounds((lo + hi) * 0.5f, hi - lo);
-			return true;
-		}
 	}
 
 	public class CharacterController : Collider
@@ -149,7 +125,7 @@ namespace UnityEngine
 	public static class Physics
 	{
 		// Scene colliders, filed by their world box in a grid of unit cells; boxes moved since
-		// are refiled before a query. Mesh colliders and very large boxes stay loose.
+		// are refiled before a query. Colliders without a box and very large boxes stay loose.
 		static readonly List<Collider> all = new List<Collider>();
 		static readonly List<Collider> loose = new List<Collider>();
 		static readonly HashSet<Collider> moved = new HashSet<Collider>(ReferenceEqualityComparer.Instance);
@@ -240,7 +216,7 @@ namespace UnityEngine
 		static void File(Collider c)
 		{
 			Bounds b;
-			if (c is MeshCollider || !c.WorldBox(out b))
+			if (!c.WorldBox(out b))
 			{
 				c.loose = true;
 				loose.Add(c);

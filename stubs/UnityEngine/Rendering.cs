@@ -101,51 +101,17 @@ namespace UnityEngine
 	public class Mesh : Object
 	{
 		public Vector3[] vertices = new Vector3[0];
-		public Vector3[] normals = new Vector3[0];
-		public Vector2[] uv = new Vector2[0];
-		List<int[]> subMeshes = new List<int[]> { new int[0] };
+		// Triangles of submesh 0; a mesh here has that one submesh.
+		public int[] triangles = new int[0];
 
 		public int subMeshCount
 		{
-			get { return subMeshes.Count; }
-			set
-			{
-				while (subMeshes.Count < value)
-				{
-					subMeshes.Add(new int[0]);
-				}
-				if (value >= 0 && subMeshes.Count > value)
-				{
-					subMeshes.RemoveRange(value, subMeshes.Count - value);
-				}
-			}
-		}
-
-		// Submesh 0.
-		public int[] triangles
-		{
-			get { return subMeshes.Count > 0 ? subMeshes[0] : new int[0]; }
-			set
-			{
-				if (subMeshes.Count == 0)
-				{
-					subMeshes.Add(null);
-				}
-				subMeshes[0] = value ?? new int[0];
-			}
+			get { return 1; }
 		}
 
 		public int[] GetTriangles(int submesh)
 		{
-			return subMeshes[submesh];
-		}
-
-		public void Clear()
-		{
-			vertices = new Vector3[0];
-			normals = new Vector3[0];
-			uv = new Vector2[0];
-			subMeshes = new List<int[]> { new int[0] };
+			return triangles;
 		}
 	}
 
