@@ -362,14 +362,6 @@ namespace UnityEngine
 			return w == 1 || w == 0 ? p : p / w;
 		}
 
-		public Vector3 MultiplyVector(Vector3 v)
-		{
-			return new Vector3(
-				m00 * v.x + m01 * v.y + m02 * v.z,
-				m10 * v.x + m11 * v.y + m12 * v.z,
-				m20 * v.x + m21 * v.y + m22 * v.z);
-		}
-
 		// Gauss-Jordan elimination; a singular matrix gives the zero matrix, as Unity does.
 		public Matrix4x4 inverse
 		{
