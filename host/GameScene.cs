@@ -112,21 +112,21 @@ public static class GameScene
 	static BlockData BuildBlockData()
 	{
 		BlockData data = ScriptableObject.CreateInstance<BlockData>();
-		AddBlock(data, 1, "Floor", -1, BlockPrefab("Floor", 0.5f, 0f, BlockBehavior.OutsidePlacement.Inside, LayerReference.Ground, typeof(BlockFloor)));
-		AddBlock(data, 2, "Stair", 4, BlockPrefab("Stair", 1f, 1f, BlockBehavior.OutsidePlacement.Inside, LayerReference.Ground, typeof(BlockFloor), typeof(BlockStairUpDown)));
-		AddBlock(data, 3, "Wall", 1, BlockPrefab("Wall", 1f, 1f, BlockBehavior.OutsidePlacement.Outside, LayerReference.Obstacles, typeof(BlockNoMove)));
-		AddBlock(data, 4, "StairTop", -1, BlockPrefab("StairTop", 0.5f, 0f, BlockBehavior.OutsidePlacement.Inside, LayerReference.Ground, typeof(BlockFloor), typeof(BlockStairUpDown)));
+		AddBlock(data, 1, -1, BlockPrefab("Floor", 0.5f, 0f, BlockBehavior.OutsidePlacement.Inside, LayerReference.Ground, typeof(BlockFloor)));
+		AddBlock(data, 2, 4, BlockPrefab("Stair", 1f, 1f, BlockBehavior.OutsidePlacement.Inside, LayerReference.Ground, typeof(BlockFloor), typeof(BlockStairUpDown)));
+		AddBlock(data, 3, 1, BlockPrefab("Wall", 1f, 1f, BlockBehavior.OutsidePlacement.Outside, LayerReference.Obstacles, typeof(BlockNoMove)));
+		AddBlock(data, 4, -1, BlockPrefab("StairTop", 0.5f, 0f, BlockBehavior.OutsidePlacement.Inside, LayerReference.Ground, typeof(BlockFloor), typeof(BlockStairUpDown)));
 		// Nothing is built on top of the ground, so its floorID lies outside the floors.
-		AddBlock(data, 5, "Ground", -1, BlockPrefab("Ground", 0f, 1f, BlockBehavior.OutsidePlacement.Outside, LayerReference.Default));
-		AddBlock(data, 6, "Crystal", -1, BlockPrefab("Crystal", 0f, 1f, BlockBehavior.OutsidePlacement.Outside, LayerReference.Obstacles, typeof(BlockNoMove), typeof(BlockCrystralPower)));
+		AddBlock(data, 5, -1, BlockPrefab("Ground", 0f, 1f, BlockBehavior.OutsidePlacement.Outside, LayerReference.Default));
+		AddBlock(data, 6, -1, BlockPrefab("Crystal", 0f, 1f, BlockBehavior.OutsidePlacement.Outside, LayerReference.Obstacles, typeof(BlockNoMove), typeof(BlockCrystralPower)));
 		return data;
 	}
 
-	static void AddBlock(BlockData data, int id, string name, int floorID, GameObject prefab)
+	static void AddBlock(BlockData data, int id, int floorID, GameObject prefab)
 	{
 		Block block = new Block();
 		block.ID = id;
-		block.Name = name;
+		block.Name = prefab.name;
 		block.floorID = floorID;
 		block.PrefabObject = prefab;
 		data.blocks.Add(block);
