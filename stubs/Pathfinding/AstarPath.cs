@@ -169,12 +169,11 @@ public class AstarPath : MonoBehaviour
 
 	void Compute(Path p)
 	{
-		p.startNode = NearestWalkable(p.startPoint);
+		Node start = NearestWalkable(p.startPoint);
 		p.endNode = NearestWalkable(p.endPoint);
 		p.error = true;
-		p.path = new Node[0];
 		p.vectorPath = new Vector3[0];
-		if(p.startNode == null || p.endNode == null)
+		if(start == null || p.endNode == null)
 		{
 			return;
 		}
@@ -183,7 +182,6 @@ public class AstarPath : MonoBehaviour
 		Node end = p.endNode;
 		PriorityQueue<Node, long> open = new PriorityQueue<Node, long>();
 		List<Node> next = new List<Node>();
-		Node start = p.startNode;
 		start.searchId = searchId;
 		start.closed = false;
 		start.parent = null;
@@ -237,7 +235,6 @@ public class AstarPath : MonoBehaviour
 			route.Add(n);
 		}
 		route.Reverse();
-		p.path = route.ToArray();
 		p.vectorPath = new Vector3[route.Count];
 		for(int i = 0; i < route.Count; i++)
 		{

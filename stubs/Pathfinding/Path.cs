@@ -6,18 +6,15 @@ namespace Pathfinding
 	/// <summary>
 	/// Stand-in for A*'s Path, written for this project: a route asked for from startPoint to
 	/// endPoint. Once AstarPath has computed it (in its next Update) and before the callback runs:
-	/// startNode and endNode are the walkable nodes nearest the two points; on success path and
-	/// vectorPath hold the nodes (and their positions) from startNode to endNode and endNode.f is
-	/// the route's cost (world distance times 1000); when there is no route, error is true and both
-	/// are empty.
+	/// endNode is the walkable node nearest endPoint; on success vectorPath holds the positions of
+	/// the nodes from the one nearest startPoint to endNode, and endNode.f is the route's cost
+	/// (world distance times 1000); when there is no route, error is true and vectorPath is empty.
 	/// </summary>
 	public class Path
 	{
 		public Vector3 startPoint;
 		public Vector3 endPoint;
-		public Node startNode;
 		public Node endNode;
-		public Node[] path = new Node[0];
 		public Vector3[] vectorPath = new Vector3[0];
 		public bool error;
 		public NNConstraint nnConstraint = new NNConstraint();
