@@ -1,4 +1,5 @@
 using System.IO;
+using System.Reflection;
 using NUnit.Framework;
 using UnityEngine;
 
@@ -53,16 +54,59 @@ public class PlayerTests : WorldFixture
 	}
 
 	[Test]
-	public void CancelToolDropsAQueuedBuild()
+	public void SecondClickOnAQueuedCellKeepsItsOneJob()
 	{
-		BlockCoord wall = new BlockCoord(0, 20, 22);
-		World.Send(new ActionMessage_PlaceGrid(wall, wall, 3, MenuAction.BuildWall, false, false));
+		World.Level.CreateBlock(new BlockCoord(0, 20, 22), 3);
 		EngineHost.RunFrames(2);
+		Choose("D");
+		Type("click 0 19 22", "click 0 19 22");
+		Assert.AreEqual(1, World.JobCount, "one fireball");
+		World.RunUntil(() => World.Cell(0, 20, 22).blockID == 5, 2000, "the wall goes");
+
+		Type("key B", "frames 8", "key U", "frames 8", "key T", "");
+		Type("click 0 20 19", "click 0 20 19");
+		Assert.AreEqual(1, World.JobCount, "one desk");
+		World.RunUntil(() => StationManager.Active.stations.ContainsKey(new StationKey(new BlockCoord(0, 20, 19), Station_Type.Study)), 2000, "the desk stands");
+		World.RunUntil(() => World.JobCount == 0, 10, "no job left");
+	}
+
+	[Test]
+	public void CancelToolDropsWhatIsPointedAt()
+	{
+		BlockCoord queued = new BlockCoord(0, 20, 22);
+		World.Send(new ActionMessage_PlaceGrid(queued, queued, 3, MenuAction.BuildWall, false, false));
+		BlockCoord wall = new BlockCoord(0, 18, 19);
+		World.Level.CreateBlock(wall, 3);
+		EngineHost.RunFrames(2);
+		World.Send(new ActionMessage_PlaceGrid(wall, wall, 0, MenuAction.Destroy, true, false));
+		EngineHost.RunFrames(2);
+		Assert.AreEqual(2, World.JobCount);
+
 		Choose("C");
-		Type("click 0 20 22", "");
-		Assert.IsFalse(BlockBuildQueue.Active.QueuedBlockExists(wall));
+		// The queued wall's marker and the wall to go, each by its face beside the cell.
+		Type("click 0 21 22", "click 0 19 19", "");
+		Assert.IsFalse(BlockBuildQueue.Active.QueuedBlockExists(queued));
 		Assert.IsFalse(World.Cell(0, 20, 22).buildQueued);
+		Assert.IsFalse(World.Cell(0, 18, 19).buildQueued);
 		Assert.AreEqual(0, World.JobCount);
+		Assert.IsEmpty(Object.FindObjectsOfType(typeof(BlockBuildAlert)));
+		Assert.IsEmpty(Object.FindObjectsOfType(typeof(UITaskAlert)));
+	}
+
+	static string SelectorName()
+	{
+		return ((GameObject)typeof(LevelRender).GetField("mouseObj", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(World.Level)).name;
+	}
+
+	[Test]
+	public void BlockToolBuildsWhatTheSelectorShows()
+	{
+		Choose("W");
+		Assert.AreEqual("Wall(Clone)", SelectorName());
+		Type("key Delete", "");
+		Assert.AreEqual("StairTop(Clone)", SelectorName());
+		Type("click 0 20 22", "");
+		Assert.AreEqual(4, ((MageBuildBehavior)World.Jobs()[0].behavior).blockIndex);
 	}
 
 	[Test]

@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// Turns the player's hovers, clicks and keys into messages. The build menu sets the current tool;
-/// a click on a hover zone uses it on the zone's cells.
+/// a click on a hover zone uses it on the zone's cells: a block tool builds the cursor's choice on
+/// the target cell; Destroy and Cancel act on the block pointed at.
 /// Keys: PageUp/PageDown floor up/down, Home/End turn the view, Insert/Delete change the block
 /// choice.
 /// </summary>
@@ -70,6 +71,15 @@ public class PlayerControllerNormal : PlayerBehavior
 		ActionMessage_MenuAction menuMsg = (ActionMessage_MenuAction)m;
 		currentTool = menuMsg.action;
 		buildID = menuMsg.buildID;
+		
+		// A block tool sets the cursor's choice, so the selector shows what a click builds.
+		if(IsBlockTool() && buildID > 0)
+			MessageManager.Root.Consume(new ActionMessage_ChangeCursorChoice(buildID - LevelRender.Active.RenderData.blockIndex));
+	}
+
+	bool IsBlockTool()
+	{
+		return currentTool == MenuAction.BuildWall || currentTool == MenuAction.BuildFloor || currentTool == MenuAction.BuildStaircase;
 	}
 
 	public void RemoveCurrentController()
@@ -87,22 +97,28 @@ public class PlayerControllerNormal : PlayerBehavior
 
 	void OnClick()
 	{
+		LevelData renderData = LevelRender.Active.RenderData;
 		switch(currentTool)
 		{
 		case MenuAction.BuildWall:
 		case MenuAction.BuildFloor:
 		case MenuAction.BuildStaircase:
-			MessageManager.Root.Consume(new ActionMessage_PlaceGrid(targetCoord, targetCoord, buildID, currentTool, false, false));
+			MessageManager.Root.Consume(new ActionMessage_PlaceGrid(targetCoord, targetCoord, renderData.blockIndex, currentTool, false, false));
 			break;
 		case MenuAction.Destroy:
+			// A cell already queued keeps its one job.
+			if(renderData.GetBuildQueued(centerCoord))
+				break;
 			// Block id 0 makes LevelRender ask for a fireball job.
 			MessageManager.Root.Consume(new ActionMessage_PlaceGrid(centerCoord, centerCoord, 0, MenuAction.Destroy, true, false));
 			break;
 		case MenuAction.BuildFurniture:
+			if(renderData.GetBuildQueued(targetCoord))
+				break;
 			MessageManager.Root.Consume(new ActionMessage_BuildFurniture(targetCoord, buildID, MenuAction.BuildFurniture));
 			break;
 		case MenuAction.Cancel:
-			MessageManager.Root.Consume(new ActionMessage_CancelBuild(targetCoord));
+			MessageManager.Root.Consume(new ActionMessage_CancelBuild(centerCoord));
 			break;
 		}
 	}
