@@ -91,10 +91,12 @@ public static class GameScene
 		astar.astarData.AddGraph(graph);
 		pathfinder.AddComponent<AStarGraphExpand>().level = level;
 
+		// Catches falling pieces; it lies below the reach of the graph's ground test, so the
+		// graph counts only floor blocks as walkable, as the game does.
 		GameObject ground = new GameObject("Ground");
 		ground.layer = (int)LayerReference.Ground;
 		BoxCollider groundBox = ground.AddComponent<BoxCollider>();
-		groundBox.center = new Vector3(0f, -0.05f, 0f);
+		groundBox.center = new Vector3(0f, -0.35f, 0f);
 		groundBox.size = new Vector3(40f, 0.1f, 40f);
 
 		BuildCrystalPanel();

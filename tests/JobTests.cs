@@ -139,4 +139,60 @@ public class JobTests : WorldFixture
 		EngineHost.RunFrame();
 		Assert.IsEmpty(Object.FindObjectsOfType(typeof(BlockBuildAlert)));
 	}
+
+	/// <summary>
+	/// Fails when a mage stands on a cell of that block; runs one frame.
+	/// </summary>
+	static void FrameWithNoMageOn(int blockID)
+	{
+		EngineHost.RunFrame();
+		foreach(MageBehavior mage in Object.FindObjectsOfType(typeof(MageBehavior)))
+		{
+			// GetBlockCoord counts a cell from its centre on; the one around the mage is half a tile
+			// further.
+			BlockCoord cell = World.Level.GetBlockCoord(mage.transform.position + new Vector3(0.5f, 0f, 0.5f));
+			Assert.AreNotEqual(blockID, World.Cell(cell.Floor, cell.X, cell.Y).blockID, "a mage at " + cell);
+		}
+	}
+
+	[Test]
+	public void MagesWalkOnlyOnFloorsToBuildARingOfWalls()
+	{
+		foreach(string line in new string[] { "key B", "frames 8", "key W", "" })
+		{
+			HostInput.Run(line);
+		}
+		for(int x = 18; x <= 22; x++)
+		{
+			for(int y = 18; y <= 22; y++)
+			{
+				if(x == 18 || x == 22 || y == 18 || y == 22)
+					HostInput.Run("click 0 " + x + " " + y);
+			}
+		}
+		for(int i = 0; i < 4000 && World.JobCount > 0; i++)
+		{
+			FrameWithNoMageOn(5);
+		}
+		Assert.AreEqual(0, World.JobCount, "all 16 built");
+	}
+
+	[Test]
+	public void WallBuiltAcrossAMagesRouteStopsItAndItGoesAnotherWay()
+	{
+		foreach(MageBehavior mage in Object.FindObjectsOfType(typeof(MageBehavior)))
+		{
+			mage.transform.position = World.Level.GetRealPos(new BlockCoord(0, 18, 18));
+		}
+		RequestWall(new BlockCoord(0, 22, 22));
+		AStarAI walker = null;
+		World.RunUntil(() => (walker = (AStarAI)System.Array.Find(Object.FindObjectsOfType(typeof(AStarAI)), ai => ((AStarAI)ai).path != null)) != null, 100, "a mage sets off");
+		Assert.GreaterOrEqual(walker.path.vectorPath.Length, 3, "a route of more than one step");
+		World.Level.CreateBlock(World.Level.GetBlockCoord(walker.path.vectorPath[1]), 3);
+		for(int i = 0; i < 3000 && World.JobCount > 0; i++)
+		{
+			FrameWithNoMageOn(3);
+		}
+		Assert.AreEqual(0, World.JobCount, "the job is done");
+	}
 }

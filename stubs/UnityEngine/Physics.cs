@@ -1,6 +1,6 @@
 // Stand-in for Unity's engine (UnityEngine), written for this project: colliders as world boxes,
-// a falling Rigidbody with OnCollisionEnter, and the box and ray queries. Plain: keeps only the
-// behaviour the scripts rely on.
+// a falling Rigidbody with OnCollisionEnter, a CharacterController that solid boxes stop, and
+// the box query. Plain: keeps only the behaviour the scripts rely on.
 using System;
 using System.Collections.Generic;
 
@@ -89,17 +89,37 @@ namespace UnityEngine
 
 	public class CharacterController : Collider
 	{
+		// An upright line on its position, a little lower than a floor, so that it passes between
+		// two boxes that meet at a corner, as a diagonal step of the graph does.
 		internal override bool WorldBox(out Bounds b)
 		{
-			b = new Bounds(transform.position, new Vector3(0.6f, 1.8f, 0.6f));
+			b = new Bounds(transform.position + new Vector3(0f, 0.45f, 0f), new Vector3(0f, 0.9f, 0f));
 			return true;
 		}
 
-		// Moves by speed per second on the ground plane.
+		// Moves by speed per second on the ground plane. A solid (layer 9) box that the move would
+		// enter stops it: it slides along the box where one axis of the move enters nothing, and
+		// the object is told of the hit in the physics step. A box it already stands in does not
+		// stop it.
 		public bool SimpleMove(Vector3 speed)
 		{
-			transform.position += new Vector3(speed.x, 0, speed.z) * Time.deltaTime;
+			Vector3 step = new Vector3(speed.x, 0, speed.z) * Time.deltaTime;
+			Collision hit = Blocked(step);
+			if (hit != null)
+			{
+				Physics.stopped.Add((this, hit));
+				Vector3 alongX = new Vector3(step.x, 0, 0), alongZ = new Vector3(0, 0, step.z);
+				step = Blocked(alongX) == null ? alongX : Blocked(alongZ) == null ? alongZ : Vector3.zero;
+			}
+			transform.position += step;
 			return true;
+		}
+
+		Collision Blocked(Vector3 step)
+		{
+			Bounds from;
+			WorldBox(out from);
+			return Physics.Entered(from, new Bounds(from.center + step, from.size), 1 << 9);
 		}
 	}
 
@@ -131,6 +151,8 @@ namespace UnityEngine
 		static readonly HashSet<Collider> moved = new HashSet<Collider>(ReferenceEqualityComparer.Instance);
 		static readonly Dictionary<long, List<Collider>> grid = new Dictionary<long, List<Collider>>();
 		static readonly List<Rigidbody> bodies = new List<Rigidbody>();
+		// Controllers that a solid box stopped this frame, with the hit.
+		internal static readonly List<(CharacterController, Collision)> stopped = new List<(CharacterController, Collision)>();
 		static int stamp;
 		const int MaxCells = 512;
 		const float Touch = 1e-4f;
@@ -351,10 +373,31 @@ namespace UnityEngine
 			return false;
 		}
 
-		// One step for every falling body, then OnCollisionEnter for each new overlap with a
-		// collider outside the body's own hierarchy.
+		// The first collider of the mask that the box to overlaps and the box from does not.
+		internal static Collision Entered(Bounds from, Bounds to, int layerMask)
+		{
+			foreach (Collider c in Candidates(to))
+			{
+				if (InMask(c, layerMask) && Overlap(to, c.cached) && !Overlap(from, c.cached))
+				{
+					return Hit(to, c);
+				}
+			}
+			return null;
+		}
+
+		// OnCollisionEnter for each stopped controller; then one step for every falling body, and
+		// OnCollisionEnter for each new overlap with a collider outside the body's own hierarchy.
 		internal static void Step()
 		{
+			foreach ((CharacterController controller, Collision hit) in stopped.ToArray())
+			{
+				if (!controller.destroyed)
+				{
+					controller.gameObject.SendMessage("OnCollisionEnter", hit, SendMessageOptions.DontRequireReceiver);
+				}
+			}
+			stopped.Clear();
 			float dt = Time.deltaTime;
 			bodies.RemoveAll(b => b.destroyed);
 			all.RemoveAll(c => c.destroyed);
