@@ -56,6 +56,7 @@ public class UILoadMenu : MonoBehaviour {
 		prepped = true;
 		
 		realText.gameObject.active = false;
+		loadBox.enabled = false;
 	}
 	
 	public void OnActivate(bool _check)
