@@ -236,6 +236,7 @@ public static class GameScene
 		root.menuItems.Add(MenuItem("Cancel", KeyCode.C, MenuAction.Cancel, 0, null));
 
 		GameObject button = EngineHost.CreatePrefab("MenuButton");
+		button.AddComponent<BoxCollider>();
 		UIFlyout flyout = button.AddComponent<UIFlyout>();
 		PrefabChild(button, "Label").AddComponent<UILabel>();
 		// The shortcut wakes a moment after its layer opens, so the key that opened it doesn't pick.
@@ -258,8 +259,7 @@ public static class GameScene
 	/// </summary>
 	static void Opener(string name, GameObject window, PlayerControllerNormal player, KeyCode key)
 	{
-		GameObject opener = Child(null, name);
-		opener.AddComponent<BoxCollider>();
+		GameObject opener = Clickable(null, name);
 		UIParentChild parentChild = opener.AddComponent<UIParentChild>();
 		parentChild.childMenu = window.transform;
 		parentChild.playerController = player;
@@ -284,11 +284,13 @@ public static class GameScene
 	{
 		GameObject fileMenu = Child(null, "FileMenu");
 		fileMenu.tag = "FileMenu";
-		Child(fileMenu, "New").AddComponent<GameNewClickBehavior>();
+		Clickable(fileMenu, "New").AddComponent<GameNewClickBehavior>();
 
 		GameObject loadWindow = Child(fileMenu, "LoadWindow");
 		UILoadMenu loadMenu = loadWindow.AddComponent<UILoadMenu>();
+		loadWindow.AddComponent<UIKeyDisable>().disableKey = KeyCode.Escape;
 		GameObject entry = EngineHost.CreatePrefab("SaveEntry");
+		entry.AddComponent<BoxCollider>();
 		entry.AddComponent<UICheckbox>();
 		PrefabChild(entry, "Label").AddComponent<UILabel>();
 		loadMenu.buttonTemplate = entry.transform;
@@ -300,31 +302,36 @@ public static class GameScene
 		loadMenu.realText = Child(loadGame, "Label").AddComponent<UILabel>();
 		loadMenu.realText.text = "Load";
 
-		GameObject load = Child(fileMenu, "Load");
+		GameObject load = Clickable(fileMenu, "Load");
 		load.tag = "LoadButton";
 		load.AddComponent<UIButtonColor>().tweenTarget = Child(load, "Background");
 		load.GetComponent<UIButtonColor>().tweenTarget.AddComponent<UISprite>();
 		load.AddComponent<UIButtonSound>();
 		load.AddComponent<UIEnableClick>().toEnable = loadWindow.transform;
 
-		Child(fileMenu, "Save").AddComponent<GameSaveClickBehavior>();
+		Clickable(fileMenu, "Save").AddComponent<GameSaveClickBehavior>();
 
 		GameObject saveWindow = Child(fileMenu, "SaveWindow");
 		UISaveMenu saveMenu = saveWindow.AddComponent<UISaveMenu>();
 		saveMenu.input = Child(saveWindow, "Name").AddComponent<UIInput>();
-		Child(saveWindow, "SaveGame").AddComponent<GameSaveAsClickBehavior>().saveMenu = saveMenu;
+		// The name field has the keyboard while the window is open; the other shortcuts wait, and
+		// Escape closes it.
+		saveWindow.AddComponent<UISelectOnEnable>().toSelect = saveMenu.input.gameObject;
+		saveWindow.AddComponent<UIDisableKeyClick>();
+		saveWindow.AddComponent<UIKeyDisable>().disableKey = KeyCode.Escape;
+		Clickable(saveWindow, "SaveGame").AddComponent<GameSaveAsClickBehavior>().saveMenu = saveMenu;
 		GameObject overwrite = Child(saveWindow, "OverwriteWindow");
 		saveMenu.overwriteWindow = overwrite.transform;
 		saveMenu.overwriteLabel = Child(overwrite, "Question").AddComponent<UILabel>();
-		GameObject yes = Child(overwrite, "Yes");
+		GameObject yes = Clickable(overwrite, "Yes");
 		yes.AddComponent<GameSaveClickBehavior>();
 		UIEnableClick closeSave = yes.AddComponent<UIEnableClick>();
 		closeSave.toEnable = saveWindow.transform;
 		closeSave.enableMode = BoolToggle.Disable;
 
-		GameObject saveAs = Child(fileMenu, "SaveAs");
+		GameObject saveAs = Clickable(fileMenu, "SaveAs");
 		saveAs.AddComponent<UIEnableClick>().toEnable = saveWindow.transform;
-		Child(fileMenu, "Quit").AddComponent<UIQuitClick>();
+		Clickable(fileMenu, "Quit").AddComponent<UIQuitClick>();
 
 		loadWindow.SetActiveRecursively(false);
 		saveWindow.SetActiveRecursively(false);
@@ -339,7 +346,7 @@ public static class GameScene
 
 	static void Toggle(GameObject parent, string name, MenuToggleOption option)
 	{
-		GameObject box = Child(parent, name);
+		GameObject box = Clickable(parent, name);
 		box.AddComponent<UICheckbox>().isChecked = true;
 		box.AddComponent<UIToggleOption>().OptionType = option;
 	}
@@ -376,11 +383,13 @@ public static class GameScene
 		mages.detailWindow = mageDetail;
 
 		GameObject line = EngineHost.CreatePrefab("MageLine");
+		line.AddComponent<BoxCollider>();
 		UIMageLine mageLine = line.AddComponent<UIMageLine>();
 		mageLine.mageName = PrefabChild(line, "Name").AddComponent<UILabel>();
 		mageLine.activitySprite = PrefabChild(line, "Activity").AddComponent<UISlicedSprite>();
 		mageLine.checkboxParent = PrefabChild(line, "Studies").AddComponent<UIGrid>();
 		GameObject study = EngineHost.CreatePrefab("StudyBox");
+		study.AddComponent<BoxCollider>();
 		study.AddComponent<UICheckbox>();
 		study.AddComponent<UIStudyBox>();
 		study.AddComponent<UIStudyLevels>().levelLabel = PrefabChild(study, "Level").AddComponent<UILabel>();
@@ -394,6 +403,8 @@ public static class GameScene
 	static UISprite IconPrefab(string name)
 	{
 		GameObject icon = EngineHost.CreatePrefab(name);
+		// Hovered for its tooltip.
+		icon.AddComponent<BoxCollider>();
 		UISprite sprite = icon.AddComponent<UISprite>();
 		icon.AddComponent<UIKnowledgeTypeIcon>();
 		icon.AddComponent<UITooltipSource>();
@@ -408,8 +419,7 @@ public static class GameScene
 		material.maxCount = 10;
 		foreach(CountModify modify in Enum.GetValues(typeof(CountModify)))
 		{
-			GameObject button = Child(choice, modify.ToString());
-			button.AddComponent<BoxCollider>();
+			GameObject button = Clickable(choice, modify.ToString());
 			UICountModify count = button.AddComponent<UICountModify>();
 			count.parent = material;
 			count.modifyType = modify;
@@ -425,6 +435,16 @@ public static class GameScene
 		{
 			go.transform.parent = parent.transform;
 		}
+		return go;
+	}
+
+	/// <summary>
+	/// A child with the collider that NGUI's camera needs to reach a widget.
+	/// </summary>
+	static GameObject Clickable(GameObject parent, string name)
+	{
+		GameObject go = Child(parent, name);
+		go.AddComponent<BoxCollider>();
 		return go;
 	}
 

@@ -17,15 +17,17 @@ public class HostTests
 	}
 
 	/// <summary>
-	/// Runs the host with these lines as its standard input; returns what it wrote.
+	/// Runs the host with these lines as its standard input; returns what it wrote on both outputs.
 	/// </summary>
 	static string RunHost(string[] args, params string[] lines)
 	{
 		TextReader oldIn = Console.In;
 		TextWriter oldOut = Console.Out;
+		TextWriter oldError = Console.Error;
 		StringWriter output = new StringWriter();
 		Console.SetIn(new StringReader(string.Join("\n", lines)));
 		Console.SetOut(output);
+		Console.SetError(output);
 		try
 		{
 			Program.Main(args);
@@ -34,6 +36,7 @@ public class HostTests
 		{
 			Console.SetIn(oldIn);
 			Console.SetOut(oldOut);
+			Console.SetError(oldError);
 		}
 		return output.ToString();
 	}
@@ -71,5 +74,16 @@ public class HostTests
 		RunHost(new string[] { "saves/host.dat" }, "frames 2");
 		Assert.AreEqual(3, World.Cell(0, 20, 22).blockID);
 		Assert.AreEqual(5, Object.FindObjectsOfType(typeof(MageBehavior)).Length);
+	}
+
+	[Test]
+	public void LinesThatDoNotParseAreReportedAndTheHostGoesOn()
+	{
+		string[] bad = { "key Down", "frames x", "click 0 20 x", "hover Icon 0", "type" };
+		string log = RunHost(new string[0], bad);
+		foreach(string line in bad)
+		{
+			StringAssert.Contains("unknown input: " + line, log);
+		}
 	}
 }

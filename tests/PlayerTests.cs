@@ -198,6 +198,57 @@ public class PlayerTests : WorldFixture
 	}
 
 	[Test]
+	public void SaveAsTakesATypedNameWhileTheOtherShortcutsWait()
+	{
+		Type("click SaveAs", "key B");
+		Assert.IsNull(Find("BuildMenu"), "no menu while the window is open");
+		Type("type slot2", "click SaveGame");
+		Assert.IsTrue(File.Exists(Path.Combine("saves", "slot2.dat")));
+		Type("key B");
+		Assert.IsNotNull(Find("BuildMenu"), "the shortcuts are back");
+	}
+
+	[Test]
+	public void EscapeClosesSaveAsAndLoadWithoutActing()
+	{
+		Type("click SaveAs", "type gone", "key Escape");
+		Assert.IsNull(Find("SaveWindow"));
+		Assert.IsFalse(File.Exists(Path.Combine("saves", "gone.dat")));
+		Type("click Load", "key Escape");
+		Assert.IsNull(Find("LoadWindow"));
+	}
+
+	[Test]
+	public void LoadGameTakesAClickOnlyOnceTheNthSaveIsChecked()
+	{
+		if(Directory.Exists("saves"))
+			Directory.Delete("saves", true);
+		// "a" without the wall, then "ab" with it: the name field keeps what was typed.
+		Type("click SaveAs", "type a", "click SaveGame");
+		World.Level.CreateBlock(new BlockCoord(0, 20, 22), 3);
+		Type("click SaveAs", "type b", "click SaveGame", "click Load", "click LoadGame", "");
+		Assert.IsNotNull(Find("LoadWindow"), "nothing loaded before a save is checked");
+
+		string second = Find("Saves").transform.GetChild(1).GetComponentInChildren<UILabel>().text;
+		Type("click SaveEntry(Clone) 2", "click LoadGame", "");
+		Assert.AreEqual(second == "ab" ? 3 : 1, World.Cell(0, 20, 22).blockID, "the second save is loaded");
+
+		Type("click Load", "click SaveEntry(Clone) 1", "key Escape", "click Load", "click LoadGame", "");
+		Assert.IsNotNull(Find("LoadWindow"), "nothing checked in the list opened again");
+	}
+
+	[Test]
+	public void MageLinesAndIconsAreReachedByNumberAndARestingHoverShowsATooltip()
+	{
+		Type("key M", "click MageLine(Clone) 3");
+		Assert.AreEqual("Mage 3", Find("MageDetail").GetComponent<UIMageDetail>().mageNameLabel.text);
+		Type("hover Icon 2", "frames 5");
+		Assert.AreEqual(UIKnowledgeTypeIcon.GetIconToolTip(KnowledgeType.Immolation), UITooltip.CurrentText);
+		Type("hover Icon 1");
+		Assert.IsNull(UITooltip.CurrentText, "hidden once the mouse goes elsewhere");
+	}
+
+	[Test]
 	public void FileMenuNewStartsANewWorld()
 	{
 		World.Level.CreateBlock(new BlockCoord(0, 20, 22), 3);

@@ -3,7 +3,8 @@ using UnityEngine;
 /// <summary>
 /// Stand-in for NGUI's UICamera, written for this project: keeps the object that has keyboard
 /// focus. Changing it sends OnSelect(false) to the old object and OnSelect(true) to the new one.
-/// The host sends the camera's other events (OnHover, OnClick) from its typed input.
+/// The host sends the camera's other events (OnHover, OnClick, OnTooltip, OnInput) from its typed
+/// input.
 /// </summary>
 public class UICamera : MonoBehaviour
 {
