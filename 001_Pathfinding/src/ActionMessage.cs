@@ -52,10 +52,10 @@ public delegate void MessageReceivedEventHandler(object sender, ActionMessage m)
 /// </summary>
 public abstract class ActionMessage
 {
-	public readonly ActionMessageType type;
+    public readonly ActionMessageType type;
 
-	protected ActionMessage(ActionMessageType messageType)
-	{
-		type = messageType;
-	}
+    protected ActionMessage(ActionMessageType messageType)
+    {
+        type = messageType;
+    }
 }

@@ -37,7 +37,6 @@ namespace UnityEngine
 		public Component[] GetComponentsInChildren(Type type) { return gameObjectField.GetComponentsInChildren(type); }
 
 		public void SendMessage(string methodName) { gameObjectField.SendMessage(methodName); }
-		public void SendMessage(string methodName, object value) { gameObjectField.SendMessage(methodName, value); }
 		public void SendMessage(string methodName, SendMessageOptions options) { gameObjectField.SendMessage(methodName, options); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options) { gameObjectField.SendMessage(methodName, value, options); }
 	}

@@ -221,11 +221,6 @@ namespace UnityEngine
 			Engine.SendMessage(this, methodName, false, null, SendMessageOptions.RequireReceiver);
 		}
 
-		public void SendMessage(string methodName, object value)
-		{
-			Engine.SendMessage(this, methodName, true, value, SendMessageOptions.RequireReceiver);
-		}
-
 		public void SendMessage(string methodName, SendMessageOptions options)
 		{
 			Engine.SendMessage(this, methodName, false, null, options);

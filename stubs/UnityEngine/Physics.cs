@@ -21,16 +21,6 @@ namespace UnityEngine
 			set { m_Enabled = value; }
 		}
 
-		// The world box (axis-aligned).
-		public Bounds bounds
-		{
-			get
-			{
-				Bounds b;
-				return WorldBox(out b) ? b : new Bounds(transform.position, Vector3.zero);
-			}
-		}
-
 		internal virtual bool WorldBox(out Bounds b)
 		{
 			b = new Bounds(transform.position, Vector3.zero);
@@ -119,7 +109,7 @@ namespace UnityEngine
 		{
 			Bounds from;
 			WorldBox(out from);
-			return Physics.Entered(from, new Bounds(from.center + step, from.size), 1 << 9);
+			return Physics.Entered(from, new Bounds(from.center + step, from.extents * 2), 1 << 9);
 		}
 	}
 

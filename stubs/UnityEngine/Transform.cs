@@ -6,8 +6,7 @@ namespace UnityEngine
 {
 	public enum Space
 	{
-		World,
-		Self
+		World
 	}
 
 	public sealed class Transform : Component
@@ -208,9 +207,10 @@ namespace UnityEngine
 			return children[index];
 		}
 
+		// Space.World, the only one the scripts use: the move is in world space.
 		public void Translate(Vector3 translation, Space relativeTo)
 		{
-			position += relativeTo == Space.World ? translation : rotation * translation;
+			position += translation;
 		}
 
 		// The old API: turns about the axis through its own position.

@@ -42,8 +42,6 @@ namespace UnityEngine
 		public static Vector3 up { get { return new Vector3(0, 1, 0); } }
 		public static Vector3 down { get { return new Vector3(0, -1, 0); } }
 		public static Vector3 forward { get { return new Vector3(0, 0, 1); } }
-		public static Vector3 back { get { return new Vector3(0, 0, -1); } }
-		public static Vector3 left { get { return new Vector3(-1, 0, 0); } }
 		public static Vector3 right { get { return new Vector3(1, 0, 0); } }
 
 		public float sqrMagnitude { get { return x * x + y * y + z * z; } }
@@ -76,12 +74,6 @@ namespace UnityEngine
 		public static Vector3 Scale(Vector3 a, Vector3 b)
 		{
 			return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
-		}
-
-		public static Vector3 Lerp(Vector3 a, Vector3 b, float t)
-		{
-			t = Mathf.Clamp(t, 0, 1);
-			return a + (b - a) * t;
 		}
 
 		public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
@@ -283,16 +275,6 @@ namespace UnityEngine
 		public float m20, m21, m22, m23;
 		public float m30, m31, m32, m33;
 
-		public static Matrix4x4 identity
-		{
-			get
-			{
-				Matrix4x4 m = new Matrix4x4();
-				m.m00 = m.m11 = m.m22 = m.m33 = 1;
-				return m;
-			}
-		}
-
 		public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
 		{
 			float x = q.x, y = q.y, z = q.z, w = q.w;
@@ -430,14 +412,6 @@ namespace UnityEngine
 	{
 		public float r, g, b, a;
 
-		public Color(float r, float g, float b)
-		{
-			this.r = r;
-			this.g = g;
-			this.b = b;
-			a = 1;
-		}
-
 		public Color(float r, float g, float b, float a)
 		{
 			this.r = r;
@@ -480,20 +454,8 @@ namespace UnityEngine
 			extents = size * 0.5f;
 		}
 
-		public Vector3 size
-		{
-			get { return extents * 2; }
-			set { extents = value * 0.5f; }
-		}
-
 		public Vector3 min { get { return center - extents; } }
 		public Vector3 max { get { return center + extents; } }
-
-		public bool Contains(Vector3 p)
-		{
-			Vector3 lo = min, hi = max;
-			return p.x >= lo.x && p.x <= hi.x && p.y >= lo.y && p.y <= hi.y && p.z >= lo.z && p.z <= hi.z;
-		}
 	}
 
 	public struct LayerMask
@@ -519,18 +481,10 @@ namespace UnityEngine
 		public static float Abs(float v) { return Math.Abs(v); }
 		public static float Floor(float v) { return (float)Math.Floor(v); }
 		public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
-		public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
-		public static float Min(float a, float b) { return a < b ? a : b; }
 		public static int Min(int a, int b) { return a < b ? a : b; }
-		public static float Max(float a, float b) { return a > b ? a : b; }
 		public static int Max(int a, int b) { return a > b ? a : b; }
 
 		public static float Clamp(float v, float min, float max)
-		{
-			return v < min ? min : v > max ? max : v;
-		}
-
-		public static int Clamp(int v, int min, int max)
 		{
 			return v < min ? min : v > max ? max : v;
 		}
