@@ -128,14 +128,18 @@ public class JobTests : WorldFixture
 		EngineHost.RunFrame();
 		MageBuildBehavior work = (MageBuildBehavior)World.Jobs()[0].behavior;
 		World.RunUntil(() => work.progress > 300, 2000, "the work is under way");
+		// A second mage is on its way to this one when the game is saved.
+		RequestWall(new BlockCoord(0, 18, 18));
+		EngineHost.RunFrame();
 		LevelSerializer.Save(World.Level.RenderData, "saves/midjob.dat");
 
 		World.Load("saves/midjob.dat");
 		Assert.IsTrue(World.Cell(0, 20, 22).buildQueued);
-		Assert.AreEqual(1, JobManager.Active.data.assigned.Count, "the job is back with its mage");
+		Assert.AreEqual(2, JobManager.Active.data.assigned.Count, "the jobs are back with their mages");
 		MageBuildBehavior loaded = (MageBuildBehavior)World.Jobs()[0].behavior;
 		Assert.Greater(loaded.progress, 300f, "it goes on from where it was");
 		World.RunUntil(() => World.Cell(0, 20, 22).blockID == 3, 1000, "the wall stands");
+		World.RunUntil(() => World.Cell(0, 18, 18).blockID == 3, 2000, "the mage on its way built the other");
 		EngineHost.RunFrame();
 		Assert.IsEmpty(Object.FindObjectsOfType(typeof(BlockBuildAlert)));
 	}

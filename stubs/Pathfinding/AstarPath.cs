@@ -10,8 +10,9 @@ using UnityEngine;
 /// walkable nodes nearest each user connection's p1 and p2 (it runs again after every scan and
 /// graph update, so the links follow the walkable nodes). Each Update first runs the graph updates
 /// queued in an earlier frame (colliders destroyed at the end of that frame are gone by then) and
-/// raises OnGraphsUpdated if any ran; then it computes every path asked for, calling each one's
-/// callback, until none is left (a callback may ask for more).
+/// raises OnGraphsUpdated if any ran; then, unless a graph update is still waiting (paths wait for
+/// it, so they see the colliders that asked for it), it computes every path asked for, calling
+/// each one's callback, until none is left (a callback may ask for more).
 /// A path runs from the walkable node nearest its start to the one nearest its end (over all
 /// graphs); its moves are the graphs' own and the links; a move costs its length times 1000,
 /// rounded.
@@ -115,7 +116,7 @@ public class AstarPath : MonoBehaviour
 			}
 		}
 
-		while(queuedPaths.Count > 0)
+		while(queuedPaths.Count > 0 && queuedUpdates.Count == 0)
 		{
 			Path p = queuedPaths.Dequeue();
 			if(p.cancelled)

@@ -5,7 +5,8 @@ namespace Pathfinding
 {
 	/// <summary>
 	/// Stand-in for A*'s Path, written for this project: a route asked for from startPoint to
-	/// endPoint. Once AstarPath has computed it (in its next Update) and before the callback runs:
+	/// endPoint. Once AstarPath has computed it (in its next Update with no graph update waiting)
+	/// and before the callback runs:
 	/// endNode is the walkable node nearest endPoint; on success vectorPath holds the positions of
 	/// the nodes from the one nearest startPoint to endNode, and endNode.f is the route's cost
 	/// (world distance times 1000); when there is no route, error is true and vectorPath is empty.

@@ -5,9 +5,9 @@ using UnityEngine;
 /// <summary>
 /// Stand-in for A*'s Seeker, written for this project: the component that asks AstarPath.active
 /// for paths. StartPath hands a path over (with callback, when given, as its callback); it is
-/// computed in AstarPath's next Update. Only the seeker's latest path calls back: starting a new
-/// one drops a path not yet computed, and a seeker destroyed before its path is computed gets no
-/// callback.
+/// computed in AstarPath's next Update, or once the graph updates waiting there have run. Only
+/// the seeker's latest path calls back: starting a new one drops a path not yet computed, and a
+/// seeker destroyed before its path is computed gets no callback.
 /// </summary>
 public class Seeker : MonoBehaviour
 {
