@@ -114,13 +114,12 @@ public static class GameScene
 	static BlockData BuildBlockData()
 	{
 		BlockData data = ScriptableObject.CreateInstance<BlockData>();
-		AddBlock(data, 1, -1, BlockPrefab("Floor", 0.5f, 0f, BlockBehavior.OutsidePlacement.Inside, LayerReference.Ground, typeof(BlockFloor)));
+		AddBlock(data, 1, 0, BlockPrefab("Floor", 0.5f, 0f, BlockBehavior.OutsidePlacement.Inside, LayerReference.Ground, typeof(BlockFloor)));
 		AddBlock(data, 2, 4, BlockPrefab("Stair", 1f, 1f, BlockBehavior.OutsidePlacement.Inside, LayerReference.Ground, typeof(BlockFloor), typeof(BlockStairUpDown)));
 		AddBlock(data, 3, 1, BlockPrefab("Wall", 1f, 1f, BlockBehavior.OutsidePlacement.Outside, LayerReference.Obstacles, typeof(BlockNoMove)));
-		AddBlock(data, 4, -1, BlockPrefab("StairTop", 0.5f, 0f, BlockBehavior.OutsidePlacement.Inside, LayerReference.Ground, typeof(BlockFloor), typeof(BlockStairUpDown)));
-		// Nothing is built on top of the ground, so its floorID lies outside the floors.
-		AddBlock(data, 5, -1, BlockPrefab("Ground", 0f, 1f, BlockBehavior.OutsidePlacement.Outside, LayerReference.Default));
-		AddBlock(data, 6, -1, BlockPrefab("Crystal", 0f, 1f, BlockBehavior.OutsidePlacement.Outside, LayerReference.Obstacles, typeof(BlockNoMove), typeof(BlockCrystralPower)));
+		AddBlock(data, 4, 0, BlockPrefab("StairTop", 0.5f, 0f, BlockBehavior.OutsidePlacement.Inside, LayerReference.Ground, typeof(BlockFloor), typeof(BlockStairUpDown)));
+		AddBlock(data, 5, 0, BlockPrefab("Ground", 0f, 1f, BlockBehavior.OutsidePlacement.Outside, LayerReference.Default));
+		AddBlock(data, 6, 0, BlockPrefab("Crystal", 0f, 1f, BlockBehavior.OutsidePlacement.Outside, LayerReference.Obstacles, typeof(BlockNoMove), typeof(BlockCrystralPower)));
 		return data;
 	}
 

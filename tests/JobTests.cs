@@ -45,6 +45,27 @@ public class JobTests : WorldFixture
 	}
 
 	[Test]
+	public void ExperienceAtTheTopLevelAddsUpWithoutAHigherLevel()
+	{
+		foreach(MageData mage in MageManager.Active.mageData)
+		{
+			if(mage != null)
+				mage.knowledge[KnowledgeType.Prestidigitation] = new KnowledgeLevel(KnowledgeType.Prestidigitation, 5, 999);
+		}
+		RequestWall(new BlockCoord(0, 20, 22));
+		World.RunUntil(() => World.Cell(0, 20, 22).blockID == 3, 2000, "the wall stands");
+
+		int gained = 0;
+		foreach(MageBehavior mage in Object.FindObjectsOfType(typeof(MageBehavior)))
+		{
+			Assert.AreEqual(5, mage.knowledge[KnowledgeType.Prestidigitation].level);
+			if(mage.knowledge[KnowledgeType.Prestidigitation].levelExp == 1000)
+				gained++;
+		}
+		Assert.AreEqual(1, gained, "the builder's experience");
+	}
+
+	[Test]
 	public void RemoveRequestTakesAWallDown()
 	{
 		BlockCoord wall = new BlockCoord(0, 20, 22);

@@ -161,6 +161,8 @@ public class PlayerTests : WorldFixture
 
 		Type("key Escape");
 		Assert.IsNotNull(Find("BuildMenu"), "Escape closes the flyout only");
+		Type("click button3", "click button3");
+		Assert.AreEqual(6, Object.FindObjectsOfType(typeof(UIFlyout)).Length, "a second click closes the flyout");
 		Type("key Escape", "");
 		Assert.IsNull(Find("BuildMenu"));
 		Assert.IsNotNull(Find("Player"));

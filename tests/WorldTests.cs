@@ -45,6 +45,15 @@ public class WorldTests : WorldFixture
 	}
 
 	[Test]
+	public void ABlockGetsTheFloorItsTypeNamesOnTopUpToTheTopFloor()
+	{
+		World.Level.CreateBlock(new BlockCoord(23, 20, 22), 3);
+		Assert.AreEqual(1, World.Cell(24, 20, 22).blockID, "a wall's floor on the top floor");
+		World.Level.CreateBlock(new BlockCoord(1, 21, 22), 1);
+		Assert.AreEqual(0, World.Cell(2, 21, 22).blockID, "nothing on top of a floor");
+	}
+
+	[Test]
 	public void BlockLeftWithoutSupportIsRemoved()
 	{
 		// Two pillars of walls, joined at floor 2 by a bridge.

@@ -125,7 +125,7 @@ public class AStarAI : MonoBehaviour
 				for(int k = -1; k <= 1; k++) 
 				{
 					bc = new BlockCoord(center.Floor + i, center.X + j, center.Y + k);
-					if(x == 0 && y == 0 && z == 0)
+					if(i == 0 && j == 0 && k == 0)
 						continue;	
 					if(BlockBuildQueue.Active.QueuedBlockExists(bc))
 						continue;

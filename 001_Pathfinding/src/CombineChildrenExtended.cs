@@ -17,11 +17,11 @@ public class CombineChildrenExtended : MonoBehaviour
 {
 	public int frameToWait = 0;
 	void Start() {
-		// Combines in Start only when combineOnStart is set and no frame wait is asked; every
-		// other case goes through the coroutine.
+		// Combines on start only when combineOnStart is set: at once when no frame wait is asked,
+		// else through the coroutine.
 		if(combineOnStart && frameToWait == 0)
 			Combine();
-		else
+		else if(combineOnStart)
 			StartCoroutine(CombineLate());
 	}
 	IEnumerator CombineLate() {

@@ -28,7 +28,7 @@ public class Furniture {
 	/// Two definitions match when prefab, name and id all match; null prefabs on both sides count
 	/// as equal.
 	/// </summary>
-	public bool	Equals(Block a) {
+	public bool	Equals(Furniture a) {
 		return	((PrefabObject == null && a.PrefabObject == null)	||
 				(PrefabObject != null && PrefabObject.Equals(a.PrefabObject)))	&&
 				Name.Equals(a.Name)									&&

@@ -42,7 +42,7 @@ public struct KnowledgeLevel
     /// <summary>
     /// Gains at most one level per call, and leftover experience carries over. For example, level 1
     /// with 4 xp plus 1 gives 5, which meets expRequirement[1], so the result is level 2 with 0 xp.
-    /// The level must stay within 0..5 to index the table.
+    /// Level 5 is the top; there the experience only adds up.
     /// </summary>
     KnowledgeLevel AddExperience(int change)
     {
@@ -52,7 +52,7 @@ public struct KnowledgeLevel
        short newLevel = level;
         xpChange = (short)(xpChange+change);
 
-       if (xpChange >= expRequirement[level])
+       if (level < expRequirement.Length - 1 && xpChange >= expRequirement[level])
        {
            xpChange -= expRequirement[level];
            newLevel++;

@@ -523,11 +523,9 @@ public class LevelRender : MonoBehaviour
 	/// </param>
 	public void SetSelectorMaterialRec(Transform block)
 	{
+		SetSelectorMaterial(block);
 		for(int i = 0; i < block.childCount; i++)
 		{
-			// The material is set on the parent for each child, so a transform with no children is
-			// never tinted itself.
-			SetSelectorMaterial(block);
 			SetSelectorMaterialRec(block.GetChild(i));
 		}
 	}
@@ -637,7 +635,7 @@ public class LevelRender : MonoBehaviour
 		}
 		
 		// The build queue is moved to just above this floor's height: floor height + 0.8.
-		BlockBuildQueue.Active.FloorChange(FloorHeight(curFloor, 0) + 0.8f);
+		BlockBuildQueue.Active.FloorChange(FloorHeight(curFloor, RenderData.baseLevel) + 0.8f);
 	}
 	
 	public bool IsValidFloor(int f)
@@ -1026,7 +1024,7 @@ public class LevelRender : MonoBehaviour
 		Vector3 lenVector = new Vector3(0.0f, 0.0f, tileWidth * RenderData.GroundLevel.height / 2);
 		Vector3 curPoint = transform.position;
 		
-		curPoint.x -= tileWidth * RenderData.GroundLevel.height / 2;
+		curPoint.x -= tileWidth * RenderData.GroundLevel.width / 2;
 		for(int curX = 0; curX <= RenderData.GroundLevel.width; curX++)
 		{
 			Gizmos.DrawLine(curPoint - lenVector, curPoint + lenVector);
@@ -1035,7 +1033,7 @@ public class LevelRender : MonoBehaviour
 		
 		lenVector = new Vector3(tileWidth * RenderData.GroundLevel.width / 2, 0.0f, 0.0f);
 		curPoint = transform.position;
-		curPoint.z -= tileWidth * RenderData.GroundLevel.width / 2;
+		curPoint.z -= tileWidth * RenderData.GroundLevel.height / 2;
 		for(int curZ = 0; curZ <= RenderData.GroundLevel.height; curZ++)
 		{
 			Gizmos.DrawLine(curPoint - lenVector, curPoint + lenVector);
@@ -1221,9 +1219,9 @@ public class LevelRender : MonoBehaviour
 		AddBlockComplete(blockIndex, changedBlocks, buildCoord.Floor, buildCoord.X, buildCoord.Y);
 		SetCombineNeeded(buildCoord.Floor);
 		
-		// floorID names the block type placed on top. The bounds check passes that ID as a floor
-		// number. The cell above is filled only if it is empty and in bounds.
-		if(IsBlockWithinBounds(blockData.blocks[blockIndex - 1].floorID, buildCoord.X, buildCoord.Y))
+		// floorID names the block type placed on top; 0 or below places none. The cell above is
+		// filled only if it is empty and in bounds.
+		if(blockData.blocks[blockIndex - 1].floorID > 0)
 		{
 			buildCoord = new BlockCoord(buildCoord.Floor + 1, buildCoord.X, buildCoord.Y);
 			if(!RenderData.BlockExists(buildCoord) && IsBlockWithinBounds(buildCoord))

@@ -201,6 +201,7 @@ public class MageKnowledge : IEnumerable<KnowledgeLevel>, ISerializable
     {
         items.Clear();
         knowledgeDict.Clear();
+        UpdateHash();
     }
 
     public bool Contains(KnowledgeType kt)

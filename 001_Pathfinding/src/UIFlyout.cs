@@ -28,10 +28,9 @@ public class UIFlyout : MonoBehaviour {
 	{
 		if (FlyoutObject != null) {
 			if (FlyoutObject.gameObject.active) {
-				// Clearing active first makes the next call pass false, which closes the whole
-				// subtree.
+				// Closes the whole subtree.
 				FlyoutObject.gameObject.active = false;
-				FlyoutObject.gameObject.SetActiveRecursively(!FlyoutObject.gameObject.active);
+				FlyoutObject.gameObject.SetActiveRecursively(false);
 				FlyoutParent.SetChoice(null, this);
 				UICamera.selectedObject = FlyoutParent.GetComponentsInChildren<UIFlyout>()[0].gameObject;
 			}

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.IO;
 
 /// <summary>
-/// Lists every file in saveDir as one radio checkbox. The checked one selects the save to load.
+/// Lists every .dat file in saveDir as one radio checkbox. The checked one selects the save to load.
 /// </summary>
 public class UILoadMenu : MonoBehaviour {
 
@@ -25,7 +25,7 @@ public class UILoadMenu : MonoBehaviour {
 			Directory.CreateDirectory(saveDir);
 		}
 		DirectoryInfo dir = new DirectoryInfo(saveDir);
-		FileInfo[] allFiles = dir.GetFiles();
+		FileInfo[] allFiles = dir.GetFiles("*.dat");
 		
 		GameObject newObj;
 		
@@ -43,9 +43,8 @@ public class UILoadMenu : MonoBehaviour {
 			newObj.transform.localScale = Vector3.one;
 			newObj.transform.localPosition = Vector3.zero;
 			
-			// The label is the name up to the first '.', so every file here needs a '.'. For
-			// example, "slot1.dat" becomes "slot1".
-			newObj.GetComponentInChildren<UILabel>().text = allFiles[i].Name.Substring(0, allFiles[i].Name.IndexOf('.'));
+			// The label is the name without its extension. For example, "slot1.dat" becomes "slot1".
+			newObj.GetComponentInChildren<UILabel>().text = Path.GetFileNameWithoutExtension(allFiles[i].Name);
 			// A shared root makes the checkboxes a radio group with at most one checked.
 			newObj.GetComponentInChildren<UICheckbox>().radioButtonRoot = gridRoot.transform;
 			newObj.GetComponentInChildren<UICheckbox>().eventReceiver = gameObject;
@@ -87,8 +86,7 @@ public class UILoadMenu : MonoBehaviour {
 			}
 		}
 		
-		// ".dat" is always appended. For example, "slot1.sav" shows as "slot1" and resolves to
-		// "slot1.dat" in saveDir.
+		// ".dat" is appended again. For example, "slot1" resolves to "slot1.dat" in saveDir.
 		return Path.Combine(saveDir, retVal+".dat");
 	}
 }

@@ -38,7 +38,7 @@ public class UIParentChild : MonoBehaviour
 	void Update ()
 	{
 		// Notices when the child menu has been closed elsewhere and brings the state back in line.
-		if(menuOpen && !childMenu.gameObject.active)
+		if(menuOpen && childMenu != null && !childMenu.gameObject.active)
 		{
 			ChildActivate(false);
 		}
