@@ -25,7 +25,7 @@ public class AStarGraphExpand : MonoBehaviour
 			var Source = (GridGraph) PathParent.graphs[0];
 			for(int i = 1; i < level.RenderData.levels.Length - level.RenderData.baseLevel; i++)
 			{
-				var CloneNavGraph = Extensions.Clone ((GridGraph) Source);
+				var CloneNavGraph = Extensions.Clone (Source);
 				CloneNavGraph.center = Source.center + new Vector3(0, LevelRender.tileHeight * i, 0);
 				PathParent.astarData.AddGraph(CloneNavGraph);
 			}

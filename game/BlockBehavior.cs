@@ -15,7 +15,7 @@ public class BlockBehavior : MonoBehaviour {
     /// <summary>
     /// Facilitator for setting continuity between BlockRenders and BlockBehaviors.
     /// </summary>
-    private static LevelRender _aLevel = null;
+    private static LevelRender _activeLevel = null;
 
     /// <summary>
     /// The LevelRender given to the BlockBehavior.
@@ -133,16 +133,16 @@ public class BlockBehavior : MonoBehaviour {
     {
         get
         {
-            if (_aLevel == null)
+            if (_activeLevel == null)
             {
                 // Resolved once from LevelRender.Active and then cached.
-                _aLevel = LevelRender.Active;
+                _activeLevel = LevelRender.Active;
             }
-            return _aLevel;
+            return _activeLevel;
         }
         set
         {
-            _aLevel = value;
+            _activeLevel = value;
         }
     }
 
@@ -399,7 +399,7 @@ public class BlockBehavior : MonoBehaviour {
     /// <param name="neighborType"></param>
     /// <param name="direction"></param>
     /// <param name="insideFlag"></param>
-    private void SetNeighborDiag(NEIGHBOR_TYPE neighborType, int direction, bool insideFlag)
+    private void SetNeighborSide(NEIGHBOR_TYPE neighborType, int direction, bool insideFlag)
     {
         var index = GetNeighborSideIndex(neighborType, direction);
         neighborsOutside[index] = insideFlag ? OutsidePlacement.Inside : OutsidePlacement.Outside;
@@ -410,10 +410,10 @@ public class BlockBehavior : MonoBehaviour {
     /// </summary>
     /// <param name="neighborType"></param>
     /// <param name="direction"></param>
-    private void UpdateNeighborDiag(NEIGHBOR_TYPE neighborType, int direction)
+    private void UpdateNeighborSide(NEIGHBOR_TYPE neighborType, int direction)
     {
         BlockBehavior b = GetNeighbor(neighborType, direction);
-        SetNeighborDiag(neighborType, direction, b == null ? false : b.GetInsideFlag());
+        SetNeighborSide(neighborType, direction, b == null ? false : b.GetInsideFlag());
     }
 
     /// <summary>
@@ -450,7 +450,7 @@ public class BlockBehavior : MonoBehaviour {
             // A side counts as inside only when a real neighbor there is inside; Nil counts as
             // outside.
             bool flag = b != Nil ? b.GetInsideFlag() : false;
-            SetNeighborDiag(neighborType, direction, flag);
+            SetNeighborSide(neighborType, direction, flag);
             UpdateNeighborFlags();
         }
 
@@ -718,7 +718,7 @@ public class BlockBehavior : MonoBehaviour {
             DynamicDrawObject.parent = LogicObject.transform;
         }
         transform.parent = null;
-        gameObject.SetLayerRec(10);
+        gameObject.SetLayerRec((int)LayerReference.CurrentLayer);
         
         this.SetAllRenderers(true);
 

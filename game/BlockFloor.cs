@@ -38,7 +38,7 @@ public class BlockFloor : MonoBehaviour
 		o.transform.localPosition = Vector3.zero;
 		o.transform.localScale = Vector3.one;
 		// Layer 14 holds all the hover click zones made here and in BlockNoMove.
-		o.layer = 14;
+		o.layer = (int)LayerReference.NGUIGlobal;
 			
 		
 
@@ -72,7 +72,7 @@ public class BlockFloor : MonoBehaviour
 			o.transform.parent = gameObject.transform;
 			o.transform.localPosition = Vector3.zero;
 			o.transform.localScale = Vector3.one;
-			o.layer = 14;
+			o.layer = (int)LayerReference.NGUIGlobal;
 
 			var bc = (BoxCollider) o.AddComponent(typeof(BoxCollider));
 			// The center sits 0.375 toward the side, so the 0.25-wide strip covers 0.25 to 0.5

@@ -18,7 +18,7 @@ public class BlockNoMove : MonoBehaviour
 		((BoxCollider) gameObject.collider).center = new Vector3(0,0.5f,0);
 		((BoxCollider) gameObject.collider).size = new Vector3(1,1,1);
 		
-		gameObject.layer = 9;
+		gameObject.layer = (int)LayerReference.Obstacles;
 		
 		BlockBehavior.UpdateGraph(transform.position);
 
@@ -51,7 +51,7 @@ public class BlockNoMove : MonoBehaviour
 		o.transform.parent = t;
 		o.transform.localPosition = new Vector3(x, 0, y);
 		o.transform.localScale = Vector3.one;
-		o.layer = 14;
+		o.layer = (int)LayerReference.NGUIGlobal;
 
 		var bc = (BoxCollider) o.AddComponent(typeof(BoxCollider));
 		if(y == 0)

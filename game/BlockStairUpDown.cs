@@ -35,13 +35,13 @@ public class BlockStairUpDown : MonoBehaviour {
         // links only one way.
         if (floor >= 0 && floor < b.level.RenderData.levels.Length)
         {
-            GameObject go = (GameObject) b.level.RenderData.levels[floor].GetLiveBlock(coord.x, coord.y);
+            GameObject go = b.level.RenderData.levels[floor].GetLiveBlock(coord.x, coord.y);
             if(go)
             {
-                BlockBehavior boveB = go.GetComponent<BlockBehavior>();
-                if (boveB)
+                BlockBehavior otherB = go.GetComponent<BlockBehavior>();
+                if (otherB)
                 {
-                    BlockStairUpDown stairUpDown = boveB.LogicObject.GetComponent<BlockStairUpDown>();
+                    BlockStairUpDown stairUpDown = otherB.LogicObject.GetComponent<BlockStairUpDown>();
                     if (stairUpDown)
                     {
                         CreateNewUserConnection(b.level.GetRealPos(b.floor, coord), b.level.GetRealPos(floor, coord));

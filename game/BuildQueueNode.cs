@@ -36,18 +36,18 @@ public class BuildQueueNode : System.IComparable {
 		blockID = 0;
 	}
 
-	public BuildQueueNode(BlockCoord _k, BuildQueueList pList) : this(_k, MenuAction.None, 0, pList) {
+	public BuildQueueNode(BlockCoord coord, BuildQueueList pList) : this(coord, MenuAction.None, 0, pList) {
 	}
 
-	public BuildQueueNode(BlockCoord _k, MenuAction _mt, int _b, BuildQueueList pList) {
-		key = _k;
+	public BuildQueueNode(BlockCoord coord, MenuAction mAction, int bID, BuildQueueList pList) {
+		key = coord;
 		next = Nil;
 		prev = Nil;
 		child = Nil;
 		parent = Nil;
 		parentRoot = pList;
-		menuType = _mt;
-		blockID = _b;
+		menuType = mAction;
+		blockID = bID;
 	}
 
 	public static BuildQueueNode Nil {

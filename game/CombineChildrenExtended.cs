@@ -90,7 +90,7 @@ public class CombineChildrenExtended : MonoBehaviour
 				// it.
 				instance.transform = myTransform * filter.transform.localToWorldMatrix;
 				Material[] materials = curRenderer.sharedMaterials;
-				DualRender dRen = (DualRender)curRenderer.GetComponent<DualRender>();
+				DualRender dRen = curRenderer.GetComponent<DualRender>();
 				for (int m = 0; m < materials.Length; m++) {
 					// Materials beyond the submesh count all reuse the last submesh.
 					instance.subMeshIndex = System.Math.Min(m, instance.mesh.subMeshCount - 1);
@@ -184,12 +184,12 @@ public class CombineChildrenExtended : MonoBehaviour
 						go.renderer.gameObject.AddComponent(typeof(DualRender));
 						dRen = go.renderer.gameObject.GetComponent<DualRender>();
 						dMat = sharedDualMats[j][(Material)de.Key];
-						dRen.normalMaterials.Add(dMat.material.normalMaterials[dMat.index]);
-						dRen.alphaMaterials.Add(dMat.material.alphaMaterials[dMat.index]);
+						dRen.normalMaterials.Add(dMat.render.normalMaterials[dMat.index]);
+						dRen.alphaMaterials.Add(dMat.render.alphaMaterials[dMat.index]);
 						// Turns the bucket back into its flag: bucket 3 gives 1 << 2 = 4. Buckets
 						// without a DualRender keep Mask 0.
 						go.GetComponent<CombinedChildrenMesh>().Mask = (j == 0 ? 0 : 1 << (j - 1));
-						dRen.SwitchModes(dMat.material.currentMode);
+						dRen.SwitchModes(dMat.render.currentMode);
 					}
 		        }
 

@@ -120,7 +120,7 @@ public class CrystalPowerBehavior : MonoBehaviour
 		}
 		
 		// The tiny epsilon keeps the division finite while maxValue is still zero.
-		power.sliderValue = ((float) curPower) / (maxValue + 0.0001f);
+		power.sliderValue = curPower / (maxValue + 0.0001f);
 		powerText.text = curPower.ToString();
 	}
 
@@ -133,7 +133,7 @@ public class CrystalPowerBehavior : MonoBehaviour
 			curStress += targetStress > curStress ? 1 : -1;
 		}
 		
-		stress.sliderValue = ((float) curStress) / (maxValue + 0.0001f);
+		stress.sliderValue = curStress / (maxValue + 0.0001f);
 		stressText.text = ((int) curStress).ToString();
 	}
 	

@@ -3,12 +3,12 @@
 /// </summary>
 public class DualMaterialRef
 {
-	public DualRender material;
+	public DualRender render;
 	public int index;
 
 	public DualMaterialRef(DualRender render, int materialIndex)
 	{
-		material = render;
+		this.render = render;
 		index = materialIndex;
 	}
 }

@@ -42,7 +42,7 @@ public static class Extensions {
     /// Only the listed settings are copied; every other field keeps its GridGraph default.
     /// </summary>
     public static GridGraph Clone(this GridGraph g) {
-        GridGraph ret = new GridGraph {
+        return new GridGraph {
             unclampedSize = g.unclampedSize,
             cutCorners = g.cutCorners,
             neighbours = g.neighbours,
@@ -61,6 +61,5 @@ public static class Extensions {
             penaltyPositionFactor = g.penaltyPositionFactor,
             aspectRatio = g.aspectRatio
         };
-        return ret;
     }
 }

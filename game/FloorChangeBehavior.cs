@@ -15,11 +15,11 @@ public class FloorChangeBehavior : MonoBehaviour {
         // Also reruns when the viewed floor changes.
         if(newFloor != floor || oldCurFloor != lr.CurFloor) {
             if(newFloor < lr.CurFloor) {
-                this.gameObject.layer = 11;
+                this.gameObject.layer = (int)LayerReference.LowerLayer;
             } else if(newFloor > lr.CurFloor) {
-                this.gameObject.layer = 12;
+                this.gameObject.layer = (int)LayerReference.HigherLayer;
             } else {
-                this.gameObject.layer = 10;
+                this.gameObject.layer = (int)LayerReference.CurrentLayer;
             }
             floor = newFloor;
         }

@@ -76,7 +76,7 @@ public class FurnitureBehavior : MonoBehaviour {
             DynamicDrawObject.parent = LogicObject.transform;
         }
         this.transform.parent = null;
-        gameObject.SetLayerRec(10);
+        gameObject.SetLayerRec((int)LayerReference.CurrentLayer);
         this.SetAllRenderers(true);
         Collider col = this.LogicObject.GetComponentInChildren<Collider>();
         if (col != null) {

@@ -16,8 +16,8 @@ public class FurnitureDetail : IComparable {
 	} // constructor
 
 	public override bool Equals(object obj) {
-		FurnitureDetail tf = (FurnitureDetail)obj;
-		return	tf.location.Equals(location) && (tf.furnitureID == furnitureID);
+		FurnitureDetail other = (FurnitureDetail)obj;
+		return	other.location.Equals(location) && (other.furnitureID == furnitureID);
 	} // Equals
 
 	public override int GetHashCode() {

@@ -48,17 +48,16 @@ public struct KnowledgeLevel
     {
         
         // increase level if xp changes and passes threshhold
-       short xpChange = levelExp;
+       short newExp = (short)(levelExp+change);
        short newLevel = level;
-        xpChange = (short)(xpChange+change);
 
-       if (level < expRequirement.Length - 1 && xpChange >= expRequirement[level])
+       if (level < expRequirement.Length - 1 && newExp >= expRequirement[level])
        {
-           xpChange -= expRequirement[level];
+           newExp -= expRequirement[level];
            newLevel++;
        }
 
-        return new KnowledgeLevel(magicType, newLevel, xpChange);
+        return new KnowledgeLevel(magicType, newLevel, newExp);
     }
 
     public override int GetHashCode()

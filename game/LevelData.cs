@@ -199,11 +199,11 @@ public class LevelData : ScriptableObject, ISerializable{
     #region memory_compression
     BlockGrid[] CompressedDeserialize(object value)
     {
-        BlockGridCompress[] value2 = (BlockGridCompress[])value;
-        BlockGrid[] level = new BlockGrid[value2.Length];
-        for (int i = 0; i < value2.Length; i++)
+        BlockGridCompress[] compressed = (BlockGridCompress[])value;
+        BlockGrid[] level = new BlockGrid[compressed.Length];
+        for (int i = 0; i < compressed.Length; i++)
         {
-            level[i] = new BlockGrid(value2[i]);
+            level[i] = new BlockGrid(compressed[i]);
         }
 
 

@@ -297,7 +297,7 @@ public class LevelRender : MonoBehaviour
 	
 	public void SpawnSelector()
 	{
-		mouseObj = (GameObject) BuildSelector(RenderData.curFloor, RenderData.blockIndex, Vector3.zero);
+		mouseObj = BuildSelector(RenderData.curFloor, RenderData.blockIndex, Vector3.zero);
 	}
 	
 	/// <summary>
@@ -610,32 +610,32 @@ public class LevelRender : MonoBehaviour
 		}
 	}
 	
-	private void UpdateFloor(int curFloor)
+	private void UpdateFloor(int floor)
 	{
 		
-		SetEmptyMaterial(RenderData.levels[curFloor].LevelEmpty, curFloor);
-		SetEmptyDynamicLayer(RenderData.levels[curFloor].LevelDynamicEmpty, curFloor);
+		SetEmptyMaterial(RenderData.levels[floor].LevelEmpty, floor);
+		SetEmptyDynamicLayer(RenderData.levels[floor].LevelDynamicEmpty, floor);
 		
-		UpdateSideFloorMask(curFloor);
+		UpdateSideFloorMask(floor);
 		
-		BoxHoverScript[] b = RenderData.levels[curFloor].LevelEmpty.GetComponentsInChildren<BoxHoverScript>(true);
+		BoxHoverScript[] b = RenderData.levels[floor].LevelEmpty.GetComponentsInChildren<BoxHoverScript>(true);
 		for(int i = 0; i < b.Length; i++)
 		{
-			if(curFloor == RenderData.curFloor)
+			if(floor == RenderData.curFloor)
 			{
 				// Colliders on the current floor are switched on so it can be picked. Floors above
 				// are switched off so clicks pass through them. Floors below keep their current
 				// state.
 				b[i].gameObject.collider.enabled = true;
 			}
-			else if(curFloor > RenderData.curFloor)
+			else if(floor > RenderData.curFloor)
 			{
 				b[i].gameObject.collider.enabled = false;
 			}
 		}
 		
 		// The build queue is moved to just above this floor's height: floor height + 0.8.
-		BlockBuildQueue.Active.FloorChange(FloorHeight(curFloor, RenderData.baseLevel) + 0.8f);
+		BlockBuildQueue.Active.FloorChange(FloorHeight(floor, RenderData.baseLevel) + 0.8f);
 	}
 	
 	public bool IsValidFloor(int f)
@@ -987,7 +987,7 @@ public class LevelRender : MonoBehaviour
 	/// </param>
 	public static float FloorHeight(int floor, int groundLevel)
 	{
-		return (float)((floor - groundLevel) * tileHeight);
+		return (floor - groundLevel) * tileHeight;
 	}
 	
 	/// <summary>
@@ -1006,7 +1006,7 @@ public class LevelRender : MonoBehaviour
 	{
 		// Truncation rounds toward zero, so a y just below a floor height maps to the floor under
 		// it only for positive y. Negative y rounds upward.
-		return ((int)((float)floorY / tileHeight)) + groundLevel;
+		return ((int)(floorY / tileHeight)) + groundLevel;
 	}
 	
 	public void OnGUI()
@@ -1064,9 +1064,9 @@ public class LevelRender : MonoBehaviour
 	{
 		// Snaps to the middle of the tile containing the point, e.g. x = 2.3 gives 2.5 with tile
 		// width 1.
-		return new Vector3(Mathf.Floor((float)rawPoint.x / tileWidth) * tileWidth + tileWidth / 2, 
+		return new Vector3(Mathf.Floor(rawPoint.x / tileWidth) * tileWidth + tileWidth / 2, 
 			FloorHeight(floor, baseFloor), 
-			Mathf.Floor((float)rawPoint.z / tileWidth) * tileWidth + tileWidth / 2);
+			Mathf.Floor(rawPoint.z / tileWidth) * tileWidth + tileWidth / 2);
 	}
 	
 	public BlockGridCoord GetGridPos(Vector3 rawPoint)
@@ -1829,7 +1829,7 @@ public class LevelRender : MonoBehaviour
 					// supporting side adds 0.4 and two add 0.6, so more sides never reach the full
 					// value. The block below adds its support at full value, and the total is
 					// capped at 1 below.
-					tmpSupp += support * (1 - 1 / (float)Mathf.Pow(2, numSupports));
+					tmpSupp += support * (1 - 1 / Mathf.Pow(2, numSupports));
 				}
 				
 			}
@@ -1958,7 +1958,7 @@ public class LevelRender : MonoBehaviour
 					// This uses the same 1 - 1/2^n weighting as the full pass. For example, best
 					// 1.0 with 3 sides gives 0.875. Keep the formula identical in all three weight
 					// passes, or incremental updates will drift from a full reload.
-					tmpSupp += support * (1 - 1 / (float)Mathf.Pow(2, numSupports));
+					tmpSupp += support * (1 - 1 / Mathf.Pow(2, numSupports));
 				}
 			}
 		
@@ -1984,7 +1984,7 @@ public class LevelRender : MonoBehaviour
 		HashSet<BlockCoord> locOrder = new HashSet<BlockCoord>();
 		
 		List<BlockCoord> touchedNodes = new List<BlockCoord>(200);
-		Queue<BlockCoordEx> supersetSolvingeli_feedingty = new Queue<BlockCoordEx>();
+		Queue<BlockCoordEx> feedQueue = new Queue<BlockCoordEx>();
 		
 		List<BlockCoordEx> leafNode = new List<BlockCoordEx>(100);
 		Queue<BlockCoordEx> weightQueue = new Queue<BlockCoordEx>();
@@ -2013,7 +2013,7 @@ public class LevelRender : MonoBehaviour
 			// out of the rebuild.
 			if(neighBlock != null && (curBlock.support > 0) && curBlock.WeightGeneration < neighBlock.WeightGeneration)
 			{
-				supersetSolvingeli_feedingty.Enqueue(new BlockCoordEx(locCoord, neighBlock.WeightGeneration));
+				feedQueue.Enqueue(new BlockCoordEx(locCoord, neighBlock.WeightGeneration));
 				locOrder.Add(locCoord);
 				Debug.Log("Floor: " + locCoord.Floor + ", X: " + locCoord.X + ", Y: " + locCoord.Y);
 			}
@@ -2027,7 +2027,7 @@ public class LevelRender : MonoBehaviour
 					neighBlock = RenderData.GetBlock(locCoord);
 					if(neighBlock != null && curBlock.WeightGeneration < neighBlock.WeightGeneration)
 					{
-						supersetSolvingeli_feedingty.Enqueue(new BlockCoordEx(locCoord, neighBlock.WeightGeneration));
+						feedQueue.Enqueue(new BlockCoordEx(locCoord, neighBlock.WeightGeneration));
 						locOrder.Add(locCoord);
 						Debug.Log(string.Format("Floor: {0}, X: {1}, Y: {2}", locCoord.Floor, locCoord.X, locCoord.Y));
 					}
@@ -2041,9 +2041,9 @@ public class LevelRender : MonoBehaviour
 			RenderData.levels[bc.Floor].SetCoordWeights(bc.X, bc.Y, 2147481647, 0.0f);
 		}
 		
-		while(supersetSolvingeli_feedingty.Count > 0)
+		while(feedQueue.Count > 0)
 		{
-			feedCoord = supersetSolvingeli_feedingty.Dequeue();
+			feedCoord = feedQueue.Dequeue();
 			touchedNodes.Add(feedCoord.CurCoord);
 			curBlock = RenderData.GetBlock(feedCoord.CurCoord);
 			if(curBlock == null)
@@ -2064,7 +2064,7 @@ public class LevelRender : MonoBehaviour
 						{
 							if(!locOrder.Contains(locCoord))
 							{
-								supersetSolvingeli_feedingty.Enqueue(new BlockCoordEx(locCoord, neighBlock.WeightGeneration));
+								feedQueue.Enqueue(new BlockCoordEx(locCoord, neighBlock.WeightGeneration));
 								locOrder.Add(locCoord);
 								Debug.Log("Floor: " + locCoord.Floor + ", X: " + locCoord.X + ", Y: " + locCoord.Y);
 							}
@@ -2167,15 +2167,15 @@ public class LevelRender : MonoBehaviour
 		// gets its generation from the nearest grounded side first.
 		while(weightQueue.Count > 0 && weightQueue.Peek().WeightGen <= maxWeightGen)
 		{
-			supersetSolvingeli_feedingty.Enqueue(weightQueue.Dequeue());
+			feedQueue.Enqueue(weightQueue.Dequeue());
 		}
 		
 		///Now apply to the world around
 		float tmpSupp = 0.0f;
-		while(supersetSolvingeli_feedingty.Count > 0)
+		while(feedQueue.Count > 0)
 		{
 			tmpSupp = 0;
-			feedCoord = supersetSolvingeli_feedingty.Dequeue();
+			feedCoord = feedQueue.Dequeue();
 			if(locOrder.Contains(feedCoord.CurCoord))
 			{
 				curBlock = RenderData.GetBlock(feedCoord.CurCoord);
@@ -2189,7 +2189,7 @@ public class LevelRender : MonoBehaviour
 						neighBlock = RenderData.GetBlock(locCoord);
 						if(neighBlock != null && locOrder.Contains(locCoord) && !initialized.Contains(locCoord))
 						{
-							supersetSolvingeli_feedingty.Enqueue(new BlockCoordEx(locCoord, curBlock.WeightGeneration + 1));
+							feedQueue.Enqueue(new BlockCoordEx(locCoord, curBlock.WeightGeneration + 1));
 						}
 					}
 					
@@ -2222,7 +2222,7 @@ public class LevelRender : MonoBehaviour
 								{
 									if(locOrder.Contains(locCoord))
 									{
-										supersetSolvingeli_feedingty.Enqueue(new BlockCoordEx(locCoord, curBlock.WeightGeneration + 1));
+										feedQueue.Enqueue(new BlockCoordEx(locCoord, curBlock.WeightGeneration + 1));
 									}
 									else if(neighBlock.WeightGeneration < curBlock.WeightGeneration) //exists
 									{
@@ -2241,7 +2241,7 @@ public class LevelRender : MonoBehaviour
 							// This uses the same support formula as the other passes. Only sides
 							// already settled outside locOrder with a lower generation count as
 							// support.
-							tmpSupp += support * (1 - 1 / (float)Mathf.Pow(2, numSupports));
+							tmpSupp += support * (1 - 1 / Mathf.Pow(2, numSupports));
 						}
 					}
 					
@@ -2267,19 +2267,19 @@ public class LevelRender : MonoBehaviour
 			}
 			
 			//if nothing is left, add the minimum resurrection
-			if(supersetSolvingeli_feedingty.Count > 0)
+			if(feedQueue.Count > 0)
 			{
-				if(maxWeightGen < supersetSolvingeli_feedingty.Peek().WeightGen)
+				if(maxWeightGen < feedQueue.Peek().WeightGen)
 				{
-					maxWeightGen = supersetSolvingeli_feedingty.Peek().WeightGen;
+					maxWeightGen = feedQueue.Peek().WeightGen;
 				}
 			}
 			
 			// Once the working queue runs empty, the next waiting leaves are released even if
 			// their generation is higher, so every leaf is eventually processed.
-			while(weightQueue.Count > 0 && (weightQueue.Peek().WeightGen <= maxWeightGen || supersetSolvingeli_feedingty.Count == 0))
+			while(weightQueue.Count > 0 && (weightQueue.Peek().WeightGen <= maxWeightGen || feedQueue.Count == 0))
 			{
-				supersetSolvingeli_feedingty.Enqueue(weightQueue.Dequeue());
+				feedQueue.Enqueue(weightQueue.Dequeue());
 			}
 		}
 		

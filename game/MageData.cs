@@ -196,8 +196,7 @@ public class MageData : ISerializable
 
     public override bool Equals(object o)
     {
-        MageData md = o as MageData;
-        return Equals(md);
+        return Equals(o as MageData);
 
     }
 

@@ -37,7 +37,7 @@ public class MageKnowledge : IEnumerable<KnowledgeLevel>, ISerializable
         : this()
     {
         KnowledgeType[] allKlist = UIMageLine.KnowledgeAvailable;
-        short[] indexes = new short[allKlist.Length];
+        short[] levels = new short[allKlist.Length];
         short[] exps = new short[allKlist.Length];
         bool load = true;
 
@@ -58,7 +58,7 @@ public class MageKnowledge : IEnumerable<KnowledgeLevel>, ISerializable
                     }
                     else
                     {
-                        indexes = (short[])entry.Value;
+                        levels = (short[])entry.Value;
                     }
                     break;
                 case "KnowledgeExp":
@@ -80,9 +80,9 @@ public class MageKnowledge : IEnumerable<KnowledgeLevel>, ISerializable
         {
             for (int i = 0; i < allKlist.Length; i++)
             {
-                AddRaw(new KnowledgeLevel(allKlist[i], indexes[i], exps[i]));
+                AddRaw(new KnowledgeLevel(allKlist[i], levels[i], exps[i]));
             }
-            UpdateHash();
+            UpdateTotalExp();
         }
         else
         {
@@ -122,7 +122,7 @@ public class MageKnowledge : IEnumerable<KnowledgeLevel>, ISerializable
     /// <summary>
     /// Caches summed experience into TotalExp. Call it after any change to items.
     /// </summary>
-    public void UpdateHash()
+    public void UpdateTotalExp()
     {
         int e = 0;
         foreach (KnowledgeLevel kl in items)
@@ -175,7 +175,7 @@ public class MageKnowledge : IEnumerable<KnowledgeLevel>, ISerializable
     public void Add(KnowledgeLevel kl)
     {
         AddRaw(kl);
-        UpdateHash();
+        UpdateTotalExp();
     }
 
     /// <summary>
@@ -192,7 +192,7 @@ public class MageKnowledge : IEnumerable<KnowledgeLevel>, ISerializable
 
         this[kt] = this[kt].AddExperience();
 
-        UpdateHash();
+        UpdateTotalExp();
         return !(levelOriginal == this[kt].level);
 
     }
@@ -201,7 +201,7 @@ public class MageKnowledge : IEnumerable<KnowledgeLevel>, ISerializable
     {
         items.Clear();
         knowledgeDict.Clear();
-        UpdateHash();
+        UpdateTotalExp();
     }
 
     public bool Contains(KnowledgeType kt)
@@ -232,7 +232,7 @@ public class MageKnowledge : IEnumerable<KnowledgeLevel>, ISerializable
             if (Contains(kt))
             {
                 items[knowledgeDict[kt]] = value;
-                UpdateHash();
+                UpdateTotalExp();
             }
             else
             {
@@ -254,15 +254,15 @@ public class MageKnowledge : IEnumerable<KnowledgeLevel>, ISerializable
     public void GetObjectData(SerializationInfo info, StreamingContext context)
     {
         KnowledgeType[] allType = UIMageLine.KnowledgeAvailable;
-        short[] type = new short[allType.Length];
-        short[] level = new short[allType.Length];
+        short[] levels = new short[allType.Length];
+        short[] exps = new short[allType.Length];
         for (int i = 0; i < allType.Length; i++)
         {
-            type[i] = knowledgeDict.ContainsKey(allType[i]) ? items[knowledgeDict[allType[i]]].level : (short)0;
-            level[i] = knowledgeDict.ContainsKey(allType[i]) ? items[knowledgeDict[allType[i]]].levelExp : (short)0;
+            levels[i] = knowledgeDict.ContainsKey(allType[i]) ? items[knowledgeDict[allType[i]]].level : (short)0;
+            exps[i] = knowledgeDict.ContainsKey(allType[i]) ? items[knowledgeDict[allType[i]]].levelExp : (short)0;
         }
-        info.AddValue("KnowledgeIndex", type);
-        info.AddValue("KnowledgeExp", level);
+        info.AddValue("KnowledgeIndex", levels);
+        info.AddValue("KnowledgeExp", exps);
 
     }
 
@@ -290,7 +290,7 @@ public class MageKnowledge : IEnumerable<KnowledgeLevel>, ISerializable
             // likely.
             AddRaw(new KnowledgeLevel(kt, (short)(UnityEngine.Random.Range(0, 2) + UnityEngine.Random.Range(0, 2))));
         }
-        UpdateHash();
+        UpdateTotalExp();
     }
 
 }

@@ -11,9 +11,9 @@ public class StationKey : IComparable {
         type = Station_Type.None;
     }
 
-    public StationKey(BlockCoord _k, Station_Type st)
+    public StationKey(BlockCoord coord, Station_Type st)
     {
-        key=_k;
+        key=coord;
         type=st;
     }
 
@@ -24,9 +24,9 @@ public class StationKey : IComparable {
 
     public override bool Equals(object obj)
     {
-        StationKey bc = (StationKey)obj;
+        StationKey other = (StationKey)obj;
 
-        return key.Equals(bc.key) && type == bc.type;
+        return key.Equals(other.key) && type == other.type;
     }
 
     public override int GetHashCode()

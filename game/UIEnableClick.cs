@@ -9,6 +9,6 @@ public class UIEnableClick : MonoBehaviour {
 		// Clicks are ignored while this object or component is inactive, and toEnable must be
 		// assigned.
 		if (this.gameObject.active && this.enabled)
-		toEnable.gameObject.SetActiveRecursively(enableMode == BoolToggle.Enable ? true : false);
+		toEnable.gameObject.SetActiveRecursively(enableMode == BoolToggle.Enable);
 	}
 }

@@ -4,10 +4,10 @@ public class UIKnowledgeTypeIcon : MonoBehaviour {
 
 	public void SetIcon(KnowledgeType kt)
 	{
-		UISprite parent = gameObject.GetComponent<UISprite>();
-		parent.spriteName = GetIconName(kt);
+		UISprite sprite = gameObject.GetComponent<UISprite>();
+		sprite.spriteName = GetIconName(kt);
 		// Start is sent again so the sprite refreshes. The object also needs a UITooltipSource.
-		parent.SendMessage("Start");
+		sprite.SendMessage("Start");
 		gameObject.GetComponent<UITooltipSource>().text = GetIconToolTip(kt);
 	}
 	

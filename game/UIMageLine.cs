@@ -25,7 +25,7 @@ public class UIMageLine : MonoBehaviour {
 	public UIGrid checkboxParent;
 	public Transform checkboxTemplate;
 	
-	public UIMageDetail mageDetailTemplate;
+	public UIMageDetail mageDetailWindow;
 
 	public void Load(string strName)
 	{
@@ -46,9 +46,7 @@ public class UIMageLine : MonoBehaviour {
 		parentMage = mb;
 		Load(parentMage.mageName);
 		
-		string spriteStr = parentMage.GetActivitySpriteString();
-		
-		SetIcon(spriteStr);
+		SetIcon(parentMage.GetActivitySpriteString());
 		
 		GameObject newObj;
 		UIStudyBox newBox = null;
@@ -82,13 +80,13 @@ public class UIMageLine : MonoBehaviour {
 		newEnable.enableMode = BoolToggle.Enable;
 		newEnable.toEnable = md.transform;
 		
-		mageDetailTemplate = md;
+		mageDetailWindow = md;
 	}
 	
 	void OnClick()
 	{
 		// Fills the detail panel with this row's mage.
-		mageDetailTemplate.SetData(parentMage);
+		mageDetailWindow.SetData(parentMage);
 	}
 	
 	void OnHover()

@@ -53,16 +53,16 @@ public class UIMenuMaster : MonoBehaviour
 		newParent.Start();
 		
 		UIFlyout newFlyout;
-		string nameprfx = "button";
+		string namePrefix = "button";
 		string specLabel = string.Empty;
 		int index = 0;
 		
 		UIButtonKeys rootSelect = null;
-		UIButtonKeys cacheSelect = null;
+		UIButtonKeys previousSelect = null;
 		foreach(MenuItemData item in loadData.menuItems)
 		{
 			newFlyout = ((UIFlyout)Object.Instantiate(ButtonTemplate));
-			newFlyout.name = nameprfx+index;
+			newFlyout.name = namePrefix+index;
 			
 			specLabel = item.DisplayName + (item.childMenu == null ? string.Empty : "...");
 			// KeyCode letters equal their lowercase ASCII codes (KeyCode.A is 97). Minus 32 gives
@@ -88,10 +88,10 @@ public class UIMenuMaster : MonoBehaviour
 			newFlyout.gameObject.AddComponent<UIButtonKeys>();
 			
 			// Links the buttons into a vertical list for Up/Down navigation.
-			if(cacheSelect != null)
+			if(previousSelect != null)
 			{
-				cacheSelect.selectOnDown = newFlyout.GetComponent<UIButtonKeys>();
-				newFlyout.GetComponent<UIButtonKeys>().selectOnUp = cacheSelect;
+				previousSelect.selectOnDown = newFlyout.GetComponent<UIButtonKeys>();
+				newFlyout.GetComponent<UIButtonKeys>().selectOnUp = previousSelect;
 			}
 			
 			newFlyout.transform.parent = newParent.transform;
@@ -105,11 +105,11 @@ public class UIMenuMaster : MonoBehaviour
 			newFlyout.FlyoutParent = newParent;
 			newFlyout.Start();
 			
-			cacheSelect = newFlyout.GetComponent<UIButtonKeys>();
+			previousSelect = newFlyout.GetComponent<UIButtonKeys>();
 			
 			if(rootSelect == null)
 			{
-				rootSelect = cacheSelect;
+				rootSelect = previousSelect;
 			}
 			
 			index += 1;
@@ -118,8 +118,8 @@ public class UIMenuMaster : MonoBehaviour
 		// The first and last buttons wrap to each other. A single item gets no self-link.
 		if(loadData.menuItems.Count > 1)
 		{
-			cacheSelect.selectOnDown = rootSelect;
-			rootSelect.selectOnUp = cacheSelect;
+			previousSelect.selectOnDown = rootSelect;
+			rootSelect.selectOnUp = previousSelect;
 		}
 		
 		rootSelect.startsSelected = true;

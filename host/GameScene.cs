@@ -5,7 +5,7 @@ using UnityEngine;
 
 /// <summary>
 /// The game scene and its prefabs, built in code as the scene and prefab files held them. Objects
-/// are created in the order they start (the original's script execution order). Art is a blank
+/// are created in the order they start (the game's script execution order). Art is a blank
 /// placeholder: an empty mesh and plain materials.
 /// </summary>
 public static class GameScene

@@ -155,7 +155,7 @@ public static class HostInput
 	{
 		List<Transform> roots = new List<Transform>();
 		HashSet<Transform> seen = new HashSet<Transform>();
-		foreach(Transform t in (Transform[])UnityEngine.Object.FindObjectsOfType(typeof(Transform)))
+		foreach(Transform t in UnityEngine.Object.FindObjectsOfType(typeof(Transform)))
 		{
 			Transform root = t;
 			while(root.parent != null)
@@ -204,7 +204,7 @@ public static class HostInput
 	{
 		BlockCoord cell = new BlockCoord(floor, x, y);
 		GameObject own = null;
-		foreach(BoxHoverScript zone in (BoxHoverScript[])UnityEngine.Object.FindObjectsOfType(typeof(BoxHoverScript)))
+		foreach(BoxHoverScript zone in UnityEngine.Object.FindObjectsOfType(typeof(BoxHoverScript)))
 		{
 			if(zone.targetCoord != cell || !zone.collider.enabled)
 			{

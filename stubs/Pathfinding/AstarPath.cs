@@ -222,7 +222,7 @@ public class AstarPath : MonoBehaviour
 				}
 				n.f = cost;
 				n.parent = current;
-				open.Enqueue(n, (long)cost + Estimate(n, end));
+				open.Enqueue(n, cost + Estimate(n, end));
 			}
 		}
 		if(end.searchId != searchId || !end.closed)

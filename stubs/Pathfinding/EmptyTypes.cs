@@ -1,4 +1,4 @@
-// Stand-ins for types of the A* Pathfinding Project, written for this project. The first commit's
+// Stand-ins for types of the A* Pathfinding Project, written for this project. The game's
 // Pathfinding/ interfaces name them, and nothing calls any of their members, so they are empty.
 namespace Pathfinding
 {

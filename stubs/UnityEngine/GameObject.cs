@@ -57,10 +57,9 @@ namespace UnityEngine
 		public void SetActiveRecursively(bool state)
 		{
 			active = state;
-			Transform t = _transform;
-			for (int i = 0; i < t.childCount; i++)
+			for (int i = 0; i < _transform.childCount; i++)
 			{
-				t.GetChild(i).gameObject.SetActiveRecursively(state);
+				_transform.GetChild(i).gameObject.SetActiveRecursively(state);
 			}
 		}
 
