@@ -18,7 +18,7 @@ public class UIMageDetail : MonoBehaviour {
 	
 	public MageBehavior parentMage;
 	
-	private int knowledgeHash;
+	private int totalExpCache;
 	
 	private string nameCache = string.Empty;
 	private string titleCache = string.Empty;
@@ -53,7 +53,7 @@ public class UIMageDetail : MonoBehaviour {
 		titleCache = mb.Title;
 		// Total exp is the change marker. A change that leaves the total the same does not trigger
 		// a rebuild.
-		knowledgeHash = mb.knowledge.TotalExp;
+		totalExpCache = mb.knowledge.TotalExp;
 	}
 	
 	void OnEnable()
@@ -77,7 +77,7 @@ public class UIMageDetail : MonoBehaviour {
 		if(parentMage != null &&
 			(!nameCache.Equals(parentMage.mageName) ||
 			!titleCache.Equals(parentMage.Title) ||
-			knowledgeHash != parentMage.knowledge.TotalExp))
+			totalExpCache != parentMage.knowledge.TotalExp))
 		{
 			SetData(parentMage);
 		}
